@@ -1,0 +1,634 @@
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Resources;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace EMLConverterWizard
+{
+    public partial class MainWindow : Form
+    {
+        #region " Convenience Methods "
+
+        /// <summary>
+        /// Replaces the characters Windows forbids in file names, plus tab and line breaks, with
+        /// "_". An empty name is left as it is. A null name throws inside the try and stays null.
+        /// </summary>
+        private void ValidateFilename(ref string FileName)
+        {
+            try
+            {
+
+                if (FileName.ToString().Length > 0)
+                {
+                    FileName = FileName.Trim();
+
+                    FileName = FileName.Replace(":", "_");
+                    FileName = FileName.Replace("*", "_");
+                    FileName = FileName.Replace("?", "_");
+                    FileName = FileName.Replace(">", "_");
+                    FileName = FileName.Replace("<", "_");
+                    FileName = FileName.Replace("|", "_");
+                    FileName = FileName.Replace("\"", "_");
+                    FileName = FileName.Replace("\\", "_");
+                    FileName = FileName.Replace("/", "_");
+                    FileName = FileName.Replace("\t", "_");
+                    FileName = FileName.Replace("\n", "_");
+                    FileName = FileName.Replace("\r", "_");
+                }
+            }
+            catch { }
+        }
+        #endregion
+
+        #region " Private Methods "
+
+        /// <summary>
+        /// Copies pages start..end of the reader into a new file, upright. If end is below start or
+        /// past the last page, it becomes the last page; start is not checked. Every exception is
+        /// swallowed, so a failed copy can leave a partial file or none.
+        /// </summary>
+        private void PDFCrop(iTextSharp.text.pdf.PdfReader reader, string finalFile, string file, int start, int end, string destFile)
+        {
+            try
+            {
+                int srcPages = reader.NumberOfPages;
+                bool isok = (end >= start && end <= srcPages);
+                if (!isok) end = srcPages;
+
+                int outPages = 0;
+
+                // The first page's size only opens the document. Each copied page sets its own
+                // size below.
+                iTextSharp.text.Document document = new iTextSharp.text.Document(reader.GetPageSizeWithRotation(1));
+
+                using (FileStream fs = new System.IO.FileStream(file, FileMode.Create))
+                {
+                    PdfWriter pdfWriter = PdfWriter.GetInstance(document, fs);
+
+                    document.Open();
+
+                    PdfContentByte pdfContentByte = pdfWriter.DirectContent;
+
+                    for (int i = start; i <= end; i++)
+                    {
+                        // SetPageSize affects only the next page, so it has to come before
+                        // NewPage. The other order would give every page the previous page's size.
+                        document.SetPageSize(reader.GetPageSizeWithRotation(i));
+                        document.NewPage();
+
+                        outPages++;
+
+                        PdfImportedPage page = pdfWriter.GetImportedPage(reader, i);
+
+                        // The imported page is drawn with a matrix that undoes its /Rotate value,
+                        // so the output page needs no rotation flag. For 90 degrees, (a,b,c,d) =
+                        // (0,-1,1,0) turns the content and the Height shift moves it back onto the
+                        // page. 180 flips both axes and shifts by Width and Height. 270 shifts by
+                        // Width.
+                        switch (reader.GetPageRotation(i))
+                        {
+                            case 0:
+                                pdfContentByte.AddTemplate(page, 1.0F, 0, 0, 1.0F, 0, 0);
+                                break;
+                            case 90:
+                                pdfContentByte.AddTemplate(page, 0, -1.0F, 1.0F, 0, 0, reader.GetPageSizeWithRotation(i).Height);
+                                break;
+                            case 180:
+                                pdfContentByte.AddTemplate(page, -1.0F, 0, 0, -1.0F,
+                                    reader.GetPageSizeWithRotation(i).Width, reader.GetPageSizeWithRotation(i).Height);
+                                break;
+                            case 270:
+                                pdfContentByte.AddTemplate(page, 0, 1.0F, -1.0F, 0, reader.GetPageSizeWithRotation(i).Width, 0);
+                                break;
+                            default:
+                                throw new InvalidOperationException(string.Format("Unexpected File.5781->{0}", reader.GetPageSizeWithRotation(i).Rotation));
+                        }
+                    }
+                    // The document has to close inside the using block so the writer flushes
+                    // before the stream is disposed. The watermark step below reopens this file
+                    // from disk.
+                    document.Close();
+                } // File Stream Closed Here
+
+                // The file is stamped into a temporary file in destFile and then copied over the
+                // original. PdfStamper cannot write to the file it is reading.
+                if (cbd3c60b0718848c7b461a4d92dab1e09)
+                {
+                    string tempFilename = destFile + @"\file.pdf.tmp";
+
+                    PdfReader readerW = new PdfReader(file);
+                    FileStream os = new FileStream(tempFilename, FileMode.Create);
+                    PdfStamper stamper = new PdfStamper(readerW, os);
+                    PdfWriter writerW;
+                    writerW = stamper.Writer;
+
+                    for (int p = 1; p <= readerW.NumberOfPages; p++)
+                    {
+                        iTextSharp.text.Rectangle cropBox = readerW.GetPageSizeWithRotation(p);
+                        // Under-content puts the text beneath the page's own drawing, so the page
+                        // stays readable through it.
+                        PdfContentByte cb = stamper.GetUnderContent(p);
+
+                        cb.SetFontAndSize(BaseFont.CreateFont("C://Windows//Fonts//monofont.ttf",
+                            BaseFont.WINANSI,
+                            false),
+                            20
+                            );
+                        PdfGState gs = new PdfGState();
+                        gs.FillOpacity = 0.4f;
+                        // Fill opacity 0.4 with a 45 degree angle from the page centre gives a
+                        // semi-transparent diagonal mark. For a 612 x 792 page the anchor is (306,
+                        // 396).
+                        cb.SetGState(gs);
+                        cb.SetColorFill(BaseColor.BLUE);
+                        cb.BeginText();
+                        cb.ShowTextAligned(Element.ALIGN_CENTER,
+                            $"{txtWatermark.Text}",
+                            (cropBox.Width) / 2,
+                             cropBox.Height / 2, 45);
+                        cb.EndText();
+
+                    }
+                    // The stamper and reader must close before the copy. Until then the temporary
+                    // file is incomplete and the source file is still open.
+                    stamper.Close();
+                    readerW.Close();
+
+                    if (File.Exists(tempFilename))
+                    {
+                        if (File.Exists(file)) File.Delete(file);
+                        File.Copy(tempFilename, file);
+                        File.Delete(tempFilename);
+                    }
+                }
+
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Walks the bookmark tree looking for bookmarks whose page equals pagesPerFilenamePrefix.
+        /// For each one it appends a line to destFilepath holding the quoted, comma-separated chain
+        /// of titles that leads to it. For example "Part 1","Scope",.
+        /// </summary>
+        private void PDFSplitWithBookmarksForAllLevels(iTextSharp.text.pdf.PdfReader reader,
+            string ofd,
+            IList<Dictionary<String, Object>> b1,
+            string parentindex,
+            int absIndex, int pagesPerFilenamePrefix,
+            ref string bookmarkTitle,
+            string destFilepath,
+            ref bool isZip,
+            string zipPath
+            )
+        {
+            try
+            {
+                // Saved on entry so each sibling starts from the parent's chain. Without the reset
+                // at the start of the loop, titles of earlier siblings and their subtrees would
+                // pile up in the chain.
+                var bookmarkT = bookmarkTitle;
+
+                if (b1 != null)
+                {
+                    int p = 0;
+                    foreach (Dictionary<String, Object> bookmarks in b1)
+                    {
+                        bookmarkTitle = bookmarkT;
+
+                        if (c509111b0b0f3f97cd39518244d87d933)
+                        {
+                            break;
+                        }
+
+
+                        var quotes = '"';
+                        var comma = ',';
+
+                        IList<Dictionary<String, Object>> kids = null;
+                        var title = string.Empty;
+                        int pageno = 0;
+                        var isNoBookmark = false;
+                        foreach (var k in bookmarks.Keys)
+                        {
+                            if (c509111b0b0f3f97cd39518244d87d933)
+                            {
+                                break;
+                            }
+
+                            if (k.Equals("Title"))
+                            {
+                                title = System.Convert.ToString(bookmarks[k]);
+                                var currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                                var textInfo = currentCulture.TextInfo;
+                                // Titles are title-cased in the current thread culture, so the
+                                // written chain and the file names depend on the machine's
+                                // culture.
+                                title = textInfo.ToTitleCase(title);
+                            }
+
+                            if (k.Equals("Kids"))
+                            {
+                                kids = (IList<Dictionary<String, Object>>)bookmarks[k];
+
+                            }
+
+                            if (k.Equals("Page"))
+                            {
+                                var pgval = System.Convert.ToString(bookmarks[k]);
+                                // A bookmark "Page" value starts with the page number followed by
+                                // the destination type, as in "5 XYZ 0 792 0". Only the first
+                                // token is used. A non-numeric token throws and ends the whole
+                                // walk through the outer catch.
+                                var pg = pgval.Split(' ');
+                                if (pg != null)
+                                {
+                                    pageno = System.Convert.ToInt32(pg[0]);
+                                }
+                            }
+                        }
+
+                        if (pageno == pagesPerFilenamePrefix)
+                        {
+                            // A match writes the chain including its own title. isNoBookmark stops
+                            // the title from being added a second time below.
+                            bookmarkTitle = $"{bookmarkTitle}{quotes}{title}{quotes}{comma}";
+                            System.IO.File.AppendAllText(destFilepath, "\r\n");
+                            System.IO.File.AppendAllText(destFilepath, $"{bookmarkTitle}");
+                            // isZip is only ever set to true here and never reset, so it reports
+                            // whether any bookmark matched in the whole walk.
+                            isZip = true;
+                            isNoBookmark = true;
+                        }
+
+                        if (string.IsNullOrEmpty(title) == false)
+                        {
+                            if (isNoBookmark == false)
+                            {
+                                bookmarkTitle = $"{bookmarkTitle}{quotes}{title}{quotes}{comma}";
+                            }
+
+                            // Children are visited only when the bookmark has a title. Untitled
+                            // bookmarks and their subtrees are skipped.
+                            if (p + 1 >= b1.Count)
+                                PDFSplitWithBookmarksForAllLevels(reader,
+                                                 ofd,
+                                                 kids,
+                                                 title,
+                                                 pageno,
+                                                 pagesPerFilenamePrefix,
+                                                 ref bookmarkTitle,
+                                                 destFilepath,
+                                                 ref isZip,
+                                                 zipPath
+                                                 );
+                            else PDFSplitWithBookmarksForAllLevels(reader,
+                                                 ofd,
+                                                 kids,
+                                                 title,
+                                                 pageno,
+                                                 pagesPerFilenamePrefix,
+                                                 ref bookmarkTitle,
+                                                 destFilepath,
+                                                 ref isZip,
+                                                 zipPath
+                                                 );
+                        }
+
+                        p++;
+                    }
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Writes one PDF per bookmark and recurses into its children. In folder mode each child
+        /// level becomes a subfolder. When either prefix checkbox is checked, no folders are made:
+        /// the parent path is joined with "_" and the page number is added to the name. For
+        /// example, with destFolder root\Intro, title "Scope" and page 3, the output is
+        /// root\Intro_Scope_3.pdf.
+        /// </summary>
+        private void PDFSplitWithBookmarks(iTextSharp.text.pdf.PdfReader reader,
+            string ofd,
+            IList<Dictionary<String, Object>> b1,
+            string title,
+            int pageno,
+            string destFolder,
+            Dictionary<String, Object> nextBookmark,
+            string pagesFolder,
+            string rootFolder)
+        {
+            try
+            {
+                var folderName = title;
+
+                if (title.IndexOf(".pdf", 0, StringComparison.OrdinalIgnoreCase) == -1)
+                {
+                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    {
+                        title = title + "_" + pageno.ToString() + ".pdf";
+                    }
+                    else
+                    {
+                        title += ".pdf";
+                    }
+                }
+                else
+                {
+                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    {
+                        // Strips the 4-character ".pdf" that the IndexOf test found, so the page
+                        // number goes before the extension. This assumes the match is at the end
+                        // of the title.
+                        title = title.Substring(0, title.Length - 4);
+                        title = title + "_" + pageno.ToString() + ".pdf";
+                    }
+                }
+
+                // When that flag is set, output is written only while the counter is 0 through 4,
+                // which is five files. The counter still increases for every bookmark visited.
+                if (!cbd3c60b0718848c7b461a4d92dab1e09 || cafe54e1bcb3d06482a1d5350b3e5d906 <= 4)
+                {
+                    ValidateFilename(ref title);
+
+                    var outFile = string.Empty;
+                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    {
+                        if (destFolder == rootFolder)
+                            outFile = destFolder + "\\" + title;
+                        else
+                            outFile = destFolder + "_" + title;
+                    }
+                    else
+                    {
+                        outFile = destFolder + "\\" + title;
+                        if (File.Exists(outFile))
+                        {
+                            // In folder mode an existing name gets a number from 1 to 99. For
+                            // example Scope.pdf becomes Scope1.pdf, then Scope2.pdf.
+                            for (int i = 1; i < 100; i++)
+                            {
+                                title = title.Replace(".pdf", "");
+                                outFile = destFolder + "\\" + title + i.ToString() + ".pdf";
+                                if (File.Exists(outFile) == false)
+                                    break;
+                            }
+                        }
+                    }
+
+                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    {
+                        // Prefix modes copy a single-page file named "<page>.pdf" from
+                        // pagesFolder. If that file does not exist, nothing is written. File.Copy
+                        // throws if outFile already exists.
+                        var pageFile = pagesFolder + "\\" + pageno.ToString() + ".pdf";
+                        if (File.Exists(pageFile))
+                        {
+                            File.Copy(pageFile, outFile);
+                        }
+                    }
+                    else
+                    {
+                        // Folder mode copies just the bookmark's own page.
+                        PDFCrop(reader, ofd, outFile, pageno, pageno, destFolder);
+                    }
+                }
+
+                cafe54e1bcb3d06482a1d5350b3e5d906++;
+
+                ValidateFilename(ref folderName);
+
+                var subFolder = string.Empty;
+                if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                {
+                    // folderName is the title before ".pdf" and the page number were added, so
+                    // subfolder names and prefixes use the bare title.
+                    if (destFolder == rootFolder)
+                        subFolder = destFolder + "\\" + folderName;
+                    else
+                        subFolder = destFolder + "_" + folderName;
+                }
+                else
+                {
+                    subFolder = destFolder + "\\" + folderName;
+                }
+
+                if (b1 != null)
+                {
+                    if (!c32bcbbc3318ee734e58efa84e8f528c0.Checked && !cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    {
+                        // Only folder mode creates directories. The prefix modes build flat names
+                        // in the root.
+                        if (Directory.Exists(subFolder) == false)
+                        {
+                            Directory.CreateDirectory(subFolder);
+                        }
+                    }
+
+                    int p = 0;
+                    foreach (Dictionary<String, Object> bookmarks in b1)
+                    {
+                        if (c509111b0b0f3f97cd39518244d87d933)
+                        {
+                            break;
+                        }
+
+                        IList<Dictionary<String, Object>> kids = null;
+                        var childTitle = string.Empty;
+                        int childPage = 0;
+                        foreach (var k in bookmarks.Keys)
+                        {
+                            if (c509111b0b0f3f97cd39518244d87d933)
+                            {
+                                break;
+                            }
+
+                            if (k.Equals("Title"))
+                            {
+                                childTitle = System.Convert.ToString(bookmarks[k]);
+                                var currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                                var textInfo = currentCulture.TextInfo;
+                                childTitle = textInfo.ToTitleCase(childTitle);
+                            }
+
+                            if (k.Equals("Kids"))
+                            {
+                                kids = (IList<Dictionary<String, Object>>)bookmarks[k];
+                            }
+
+                            if (k.Equals("Page"))
+                            {
+                                var pgval = System.Convert.ToString(bookmarks[k]);
+                                var pg = pgval.Split(' ');
+                                if (pg != null)
+                                {
+                                    childPage = System.Convert.ToInt32(pg[0]);
+                                }
+                            }
+                        }
+
+                        if (string.IsNullOrEmpty(childTitle) == false)
+                        {
+                            if (p + 1 >= b1.Count)
+                                PDFSplitWithBookmarks(reader,
+                                                 ofd,
+                                                 kids,
+                                                 childTitle,
+                                                 childPage,
+                                                 subFolder,
+                                                 null,
+                                                 pagesFolder,
+                                                 rootFolder);
+                            else PDFSplitWithBookmarks(reader,
+                                                 ofd,
+                                                 kids,
+                                                 childTitle,
+                                                 childPage,
+                                                 subFolder,
+                                                 b1[p + 1],
+                                                 pagesFolder,
+                                                 rootFolder);
+                        }
+
+                        p++;
+                    }
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Finds the entries whose text after the last "_" equals tempDestFolder. lastFileIdx
+        /// receives the part of that entry after the last "\". If several entries match, the last
+        /// one wins. If none match, lastFileIdx is unchanged.
+        /// </summary>
+        private void VerifyInIndexEntries(string tempDestFolder,
+            string[] fileEntriescl,
+            ref string lastFileIdx)
+        {
+            for (int i = 0; i < fileEntriescl.Length; i++)
+            {
+                try
+                {
+                    string line = fileEntriescl[i];
+                    int idx = line.LastIndexOf('_');
+                    if (idx != -1)
+                    {
+                        var lastComingEntry = line.Substring(idx + 1);
+                        if (tempDestFolder == lastComingEntry)
+                        {
+                            idx = line.LastIndexOf('\\');
+                            if (idx != -1)
+                            {
+                                lastFileIdx = fileEntriescl[i].Substring(idx + 1);
+                            }
+                        }
+                    }
+                }
+                catch { }
+            }
+        }
+
+        /// <summary>
+        /// Starting from the page number in tempDestFolder (sp), it looks for an entry whose suffix
+        /// after the last "_", without ".pdf", is sp+1. After a full pass with no match, it moves
+        /// sp on by one, stores it in startPage and scans again. It stops at the last page of the
+        /// document or when sp+1 is in the set. It returns true only when a match is found, sp+1 is
+        /// not in the set and startPage is not -1.
+        /// </summary>
+        private bool VerifyContinuousFilenumber(
+            iTextSharp.text.pdf.PdfReader reader,
+            string tempDestFolder,
+            string[] fileEntriescl,
+            ref int startPage)
+        {
+            bool isNumberedInOS = false;
+
+            try
+            {
+                // Convert.ToInt16 throws for values outside -32768..32767 or non-numeric text. The
+                // outer catch then returns false.
+                int sp = Convert.ToInt16(tempDestFolder);
+
+                int f = 0;
+                for (; f < fileEntriescl.Length; f++)
+                {
+                    try
+                    {
+                        var x = sp + 1 <= reader.NumberOfPages;
+                        
+                        if (x==false)
+                        {
+                            break;
+                        }
+                        
+                        var fentry = fileEntriescl[f];
+                        int idx = fentry.LastIndexOf('_');
+                        if (idx != -1)
+                        {
+                            var f1 = fentry.Substring(idx + 1);
+                            f1 = f1.Replace(".pdf", "");
+
+                            // A non-numeric suffix throws here. The inner catch skips only that
+                            // entry.
+                            int i2 = Convert.ToInt16(f1);
+                            if (i2 == sp+1)
+                            {
+                                isNumberedInOS = true;
+                            }
+                        }
+                        
+                        if (isNumberedInOS)
+                        {
+                            if (cf34d7256c61c5cac93a5f4619c10a2f9.Contains(sp + 1))
+                            {
+                                isNumberedInOS = false;
+                            }
+                            else
+                            {
+                                if (startPage == -1)
+                                {
+                                    isNumberedInOS = false;
+                                }
+                            }
+                            
+                            break;
+                        }
+
+                        if (f == fileEntriescl.Length - 1)
+                        {
+                            if (cf34d7256c61c5cac93a5f4619c10a2f9.Contains(sp + 1))
+                            {
+                                isNumberedInOS = false;
+                                break;
+                            }
+                            
+                            sp = sp + 1;
+                            startPage = sp;
+                            // Set to -1 because the loop's f++ runs before the next test, so the
+                            // rescan starts at entry 0.
+                            f = -1;
+                            continue;
+                        }
+                    }
+                    catch { }
+                }
+            }
+            catch { }
+
+            if (isNumberedInOS)
+                return true;
+            else
+                return false;
+        }
+        #endregion " Private Methods "
+    }
+}

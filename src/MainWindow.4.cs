@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+
+namespace EMLConverterWizard
+{
+	public partial class MainWindow : Form
+	{
+        #region Add Attachment to PDF
+        /// <summary>
+        /// Writes each stream in refer's EF dictionary; any exception ends the method quietly and
+        /// leaves files already written.
+        /// </summary>
+        private void ExtractEmbeddedFiles(PdfReader reader, PdfString pdfString, PdfDictionary refer, string PDFDIRECTORY)
+		{
+			try
+			{
+				PdfDictionary efDict = refer.GetAsDict(PdfName.EF);
+
+				string dir="";
+                string fs = pdfString.ToUnicodeString();
+                // A name like "<12>" gives key "12", matched in objectNumbers to take the folder
+                // at the same index in folderPaths. A non-numeric key throws.
+                if (fs.StartsWith("<"))
+                {
+                    int iEnd=fs.IndexOf('>');
+                    if (iEnd > 0)
+                    {
+                        string key = fs.Substring(1, iEnd - 1);
+                        int iKey = Convert.ToInt32(key);
+                        for (int i = 0; i < objectNumbers.Count; i++)
+                        {
+                            if (iKey == objectNumbers[i])
+                            {
+                                dir = folderPaths[i];
+                                break;
+                            }
+                        }
+                    }
+                }
+                //If dir not updated, use PDF FILE location
+                if (dir.Length > 0) dir += "\\AttachedFiles\\";
+                else dir = PDFDIRECTORY + "\\AttachedFiles\\";
+                string baseDir = Path.GetFullPath(@"" + dir);
+
+				foreach (PdfName key in efDict.Keys)
+				{
+					PdfObject urlObject = efDict.GetAsIndirectObject(key);
+					PRStream stream = (PRStream)PdfReader.GetPdfObject(urlObject);
+					// Both paths are resolved with GetFullPath, so names that resolve outside the
+					// AttachedFiles folder are skipped.
+					string target = Path.GetFullPath(@"" + dir + refer.GetAsString(key).ToString());
+					if (!target.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
+						continue;
+					FileStream fos = new FileStream(target, FileMode.Create);
+					try
+					{
+						byte[] b = PdfReader.GetStreamBytes(stream);
+						fos.Write(b, 0, b.Length);
+					}
+					finally
+					{
+						if (fos != null)
+							fos.Dispose();
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+        #endregion
+	}
+}
