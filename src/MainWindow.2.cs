@@ -33,14 +33,14 @@ namespace EMLConverterWizard
                 FolderSelectDialog folderSelectDialog = new FolderSelectDialog();
                 if (folderSelectDialog.ShowDialog(this.Handle))
                 {
-                    sourcePathTextBox.Text = folderSelectDialog.FileName;
+                    textBoxInputFile.Text = folderSelectDialog.FileName;
                     isDefaultSource = false;
                     strSourceDirectory = folderSelectDialog.FileName;
                 }
             }
             catch
             {
-                progressGroupBox.Visible = false;
+                groupBoxLoading.Visible = false;
             }
         }
 
@@ -77,7 +77,7 @@ namespace EMLConverterWizard
         }
 
 
-        private void OnTreeNodeBeforeExpand(object sender, TreeViewEventArgs e)
+        private void OnTreeNodeBeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
             DirectoryInfo dirCurrent;
             try
@@ -144,7 +144,7 @@ namespace EMLConverterWizard
             {
                 // The client width only grows, never shrinks, so the widest visible child fits and
                 // can be reached by horizontal scrolling.
-                int intWidth = folderTreeView.ClientSize.Width;
+                int intWidth = treeViewBookmarks.ClientSize.Width;
 
                 if (e.Node.Nodes != null)
                 {
@@ -152,7 +152,7 @@ namespace EMLConverterWizard
                         intWidth = Math.Max(intWidth, node.Bounds.Right);
                 }
 
-                folderTreeView.ClientSize = new Size(intWidth, folderTreeView.ClientSize.Height);
+                treeViewBookmarks.ClientSize = new Size(intWidth, treeViewBookmarks.ClientSize.Height);
             }
             catch
             {
@@ -355,13 +355,13 @@ namespace EMLConverterWizard
             // such as one above its Maximum, still lets the label update.
             try
             {
-                if (!this.contentPanel.InvokeRequired)
+                if (!this.panelProgress.InvokeRequired)
                 {
-                    progressBar.Visible = true;
-                    statusLabel.Visible = true;
+                    progressBarFiles.Visible = true;
+                    labelProgressStatus.Visible = true;
                     if (value > 0)
                     {
-                        progressBar.Value = value;
+                        progressBarFiles.Value = value;
                     }
                 }
                 else
@@ -377,7 +377,7 @@ namespace EMLConverterWizard
 
             try
             {
-                if (this.statusLabel.InvokeRequired)
+                if (this.labelProgressStatus.InvokeRequired)
                 {
                     this.Invoke(new ProgressCallback(UpdateProgress), new object[] { value });
                 }
@@ -385,23 +385,23 @@ namespace EMLConverterWizard
                 {
                     if (value == -1)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Done!";
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Done!";
                     }
                     else if (value == 0)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Preparing to Convert...";
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Preparing to Convert...";
                     }
                     else if (value == 1)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = string.Empty + messagePrefix + Lookup.GetString(5354) + value.ToString() + Lookup.GetString(5361);
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = string.Empty + messagePrefix + Lookup.GetString(5354) + value.ToString() + Lookup.GetString(5361);
                     }
                     else if (value != -2)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = string.Empty + messagePrefix + Lookup.GetString(5354) + value.ToString() + Lookup.GetString(5392);
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = string.Empty + messagePrefix + Lookup.GetString(5354) + value.ToString() + Lookup.GetString(5392);
                     }
                 }
             }
@@ -420,27 +420,27 @@ namespace EMLConverterWizard
         {
             try
             {
-                if (!this.contentPanel.InvokeRequired)
+                if (!this.panelProgress.InvokeRequired)
                 {
                     if (value == -1)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Done";
-                        progressBar.Visible = false;
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Done";
+                        progressBarFiles.Visible = false;
                     }
                     else if (value == (-2))
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Cancelled";
-                        progressBar.Visible = false;
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Cancelled";
+                        progressBarFiles.Visible = false;
                     }
                     else
                     {
-                        progressBar.Visible = true;
-                        statusLabel.Visible = true;
+                        progressBarFiles.Visible = true;
+                        labelProgressStatus.Visible = true;
                         if (value > 0)
                         {
-                            progressBar.Value = value;
+                            progressBarFiles.Value = value;
                         }
                     }
                 }
@@ -455,7 +455,7 @@ namespace EMLConverterWizard
 
             try
             {
-                if (this.statusLabel.InvokeRequired)
+                if (this.labelProgressStatus.InvokeRequired)
                 {
                     this.Invoke(new StatusCallback(UpdateStatus), new object[] { value });
                 }
@@ -463,30 +463,30 @@ namespace EMLConverterWizard
                 {
                     if (value == -1)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Done";
-                        progressBar.Visible = false;
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Done";
+                        progressBarFiles.Visible = false;
                     }
                     else if (value == (-2))
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Cancelled";
-                        progressBar.Visible = false;
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Cancelled";
+                        progressBarFiles.Visible = false;
                     }
                     else if (value == 0)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = "Preparing to Convert...";
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = "Preparing to Convert...";
                     }
                     else if (value == 1)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = string.Empty + Lookup.GetString(5579) + Lookup.GetString(5626);
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = string.Empty + Lookup.GetString(5579) + Lookup.GetString(5626);
                     }
                     else if (value > 1)
                     {
-                        statusLabel.Visible = true;
-                        statusLabel.Text = string.Empty + "Source repository contains " + value.ToString() + " unsupported files";
+                        labelProgressStatus.Visible = true;
+                        labelProgressStatus.Text = string.Empty + "Source repository contains " + value.ToString() + " unsupported files";
                     }
                 }
             }
@@ -504,16 +504,16 @@ namespace EMLConverterWizard
         {
             try
             {
-                if (!this.contentPanel.InvokeRequired)
+                if (!this.panelProgress.InvokeRequired)
                 {
-                    convertButton.Enabled = true;
-                    this.progressBar.Visible = false;
-                    this.statusLabel.Visible = false;
-                    convertButton.Text = Lookup.GetString(547);
-                    isBusy = false;
-                    this.destinationTextBox.Enabled = true;
-                    this.selectButton.Enabled = true;
-                    this.destinationTextBox.Text = "";
+                    buttonNext.Enabled = true;
+                    this.progressBarFiles.Visible = false;
+                    this.labelProgressStatus.Visible = false;
+                    buttonNext.Text = Lookup.GetString(547);
+                    userCanceled = false;
+                    this.textBoxOutputFile.Enabled = true;
+                    this.buttonBrowseOutput.Enabled = true;
+                    this.textBoxOutputFile.Text = "";
                 }
                 else
                 {
@@ -537,7 +537,7 @@ namespace EMLConverterWizard
                 string outputPath = folderBrowserDialog.SelectedPath;
                 outputPath += string.Concat(Lookup.GetString(5736), timeStamp);
                 Directory.CreateDirectory(outputPath);
-                destinationTextBox.Text = outputPath;
+                textBoxOutputFile.Text = outputPath;
                 outputFolderName = Lookup.GetString(5761);
             }
         }
@@ -551,7 +551,7 @@ namespace EMLConverterWizard
             string timeStamp = DateTime.Now.ToString(Lookup.GetString(5703));
             string outputPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
             outputPath += string.Concat(Lookup.GetString(5736), timeStamp);
-            destinationTextBox.Text = outputPath;
+            textBoxOutputFile.Text = outputPath;
             outputFolderName = Lookup.GetString(5761);
             return true;
         }
@@ -566,27 +566,27 @@ namespace EMLConverterWizard
         {
             try
             {
-                PdfString title = root.GetAsString(PdfName.NAME);
+                PdfString title = root.GetAsString(PdfName.Name);
                 String trackTitle = parentLocation;
                 // An empty title adds no path segment, so its children are created directly in
                 // parentLocation.
                 if (title.Length > 0)
                 {
-                    trackTitle = parentLocation + "\\" + title;
+                    trackTitle = parentLocation + Path.DirectorySeparatorChar + title;
                 }
                 // A bookmark title that leads outside the parent, such as "..", skips that
                 // bookmark and all its children. Its later siblings are still processed under the
                 // same parent.
                 if (!IsWithinFolder(parentLocation, trackTitle))
                 {
-                    PdfDictionary sibling = root.GetAsDict(PdfName.NEXT);
+                    PdfDictionary sibling = root.GetAsDict(PdfName.Next);
                     if (sibling != null)
                         CreateOutlineFolders(sibling, parentLocation);
                     return;
                 }
                 if (!Directory.Exists(trackTitle))
                     Directory.CreateDirectory(trackTitle);
-                PdfNumber trackNumber = root.GetAsNumber(PdfName.ID);
+                PdfNumber trackNumber = root.GetAsNumber(PdfName.Id);
                 // Each object number is added right after the folder path of the same bookmark, so
                 // matching indexes pair a folder with its bookmark.
                 folderPaths.Add(trackTitle);
@@ -595,7 +595,7 @@ namespace EMLConverterWizard
                 // The next sibling is followed before the children. Entries therefore appear as
                 // this node, then later siblings and their subtrees, then this node's own
                 // children.
-                PdfDictionary next = root.GetAsDict(PdfName.NEXT);
+                PdfDictionary next = root.GetAsDict(PdfName.Next);
                 if (next != null)
                     CreateOutlineFolders(next, parentLocation);
                 PdfDictionary child = root.GetAsDict(firstChildName);

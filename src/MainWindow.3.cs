@@ -9,6 +9,7 @@ using System.IO;
 using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
+using System.util;
 
 namespace EMLConverterWizard
 {
@@ -119,9 +120,9 @@ namespace EMLConverterWizard
 
                 // The file is stamped into a temporary file in destFile and then copied over the
                 // original. PdfStamper cannot write to the file it is reading.
-                if (cbd3c60b0718848c7b461a4d92dab1e09)
+                if (isUnregistered)
                 {
-                    string tempFilename = destFile + @"\file.pdf.tmp";
+                    string tempFilename = destFile + Path.DirectorySeparatorChar + "file.pdf.tmp";
 
                     PdfReader readerW = new PdfReader(file);
                     FileStream os = new FileStream(tempFilename, FileMode.Create);
@@ -147,7 +148,7 @@ namespace EMLConverterWizard
                         // semi-transparent diagonal mark. For a 612 x 792 page the anchor is (306,
                         // 396).
                         cb.SetGState(gs);
-                        cb.SetColorFill(BaseColor.BLUE);
+                        cb.SetColorFill(BaseColor.Blue);
                         cb.BeginText();
                         cb.ShowTextAligned(Element.ALIGN_CENTER,
                             $"{txtWatermark.Text}",
@@ -180,7 +181,7 @@ namespace EMLConverterWizard
         /// </summary>
         private void PDFSplitWithBookmarksForAllLevels(iTextSharp.text.pdf.PdfReader reader,
             string ofd,
-            IList<Dictionary<String, Object>> b1,
+            IList<INullValueDictionary<String, Object>> b1,
             string parentindex,
             int absIndex, int pagesPerFilenamePrefix,
             ref string bookmarkTitle,
@@ -203,7 +204,7 @@ namespace EMLConverterWizard
                     {
                         bookmarkTitle = bookmarkT;
 
-                        if (c509111b0b0f3f97cd39518244d87d933)
+                        if (userCanceled)
                         {
                             break;
                         }
@@ -212,13 +213,13 @@ namespace EMLConverterWizard
                         var quotes = '"';
                         var comma = ',';
 
-                        IList<Dictionary<String, Object>> kids = null;
+                        IList<INullValueDictionary<String, Object>> kids = null;
                         var title = string.Empty;
                         int pageno = 0;
                         var isNoBookmark = false;
                         foreach (var k in bookmarks.Keys)
                         {
-                            if (c509111b0b0f3f97cd39518244d87d933)
+                            if (userCanceled)
                             {
                                 break;
                             }
@@ -236,7 +237,7 @@ namespace EMLConverterWizard
 
                             if (k.Equals("Kids"))
                             {
-                                kids = (IList<Dictionary<String, Object>>)bookmarks[k];
+                                kids = (IList<INullValueDictionary<String, Object>>)bookmarks[k];
 
                             }
 
@@ -318,11 +319,11 @@ namespace EMLConverterWizard
         /// </summary>
         private void PDFSplitWithBookmarks(iTextSharp.text.pdf.PdfReader reader,
             string ofd,
-            IList<Dictionary<String, Object>> b1,
+            IList<INullValueDictionary<String, Object>> b1,
             string title,
             int pageno,
             string destFolder,
-            Dictionary<String, Object> nextBookmark,
+            INullValueDictionary<String, Object> nextBookmark,
             string pagesFolder,
             string rootFolder)
         {
@@ -332,7 +333,7 @@ namespace EMLConverterWizard
 
                 if (title.IndexOf(".pdf", 0, StringComparison.OrdinalIgnoreCase) == -1)
                 {
-                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    if (chkExtractParts.Checked || chkSplitPages.Checked)
                     {
                         title = title + "_" + pageno.ToString() + ".pdf";
                     }
@@ -343,7 +344,7 @@ namespace EMLConverterWizard
                 }
                 else
                 {
-                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    if (chkExtractParts.Checked || chkSplitPages.Checked)
                     {
                         // Strips the 4-character ".pdf" that the IndexOf test found, so the page
                         // number goes before the extension. This assumes the match is at the end
@@ -355,21 +356,21 @@ namespace EMLConverterWizard
 
                 // When that flag is set, output is written only while the counter is 0 through 4,
                 // which is five files. The counter still increases for every bookmark visited.
-                if (!cbd3c60b0718848c7b461a4d92dab1e09 || cafe54e1bcb3d06482a1d5350b3e5d906 <= 4)
+                if (!isUnregistered || processedFiles <= 4)
                 {
                     ValidateFilename(ref title);
 
                     var outFile = string.Empty;
-                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    if (chkExtractParts.Checked || chkSplitPages.Checked)
                     {
                         if (destFolder == rootFolder)
-                            outFile = destFolder + "\\" + title;
+                            outFile = destFolder + Path.DirectorySeparatorChar + title;
                         else
                             outFile = destFolder + "_" + title;
                     }
                     else
                     {
-                        outFile = destFolder + "\\" + title;
+                        outFile = destFolder + Path.DirectorySeparatorChar + title;
                         if (File.Exists(outFile))
                         {
                             // In folder mode an existing name gets a number from 1 to 99. For
@@ -377,19 +378,19 @@ namespace EMLConverterWizard
                             for (int i = 1; i < 100; i++)
                             {
                                 title = title.Replace(".pdf", "");
-                                outFile = destFolder + "\\" + title + i.ToString() + ".pdf";
+                                outFile = destFolder + Path.DirectorySeparatorChar + title + i.ToString() + ".pdf";
                                 if (File.Exists(outFile) == false)
                                     break;
                             }
                         }
                     }
 
-                    if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    if (chkExtractParts.Checked || chkSplitPages.Checked)
                     {
                         // Prefix modes copy a single-page file named "<page>.pdf" from
                         // pagesFolder. If that file does not exist, nothing is written. File.Copy
                         // throws if outFile already exists.
-                        var pageFile = pagesFolder + "\\" + pageno.ToString() + ".pdf";
+                        var pageFile = pagesFolder + Path.DirectorySeparatorChar + pageno.ToString() + ".pdf";
                         if (File.Exists(pageFile))
                         {
                             File.Copy(pageFile, outFile);
@@ -402,28 +403,28 @@ namespace EMLConverterWizard
                     }
                 }
 
-                cafe54e1bcb3d06482a1d5350b3e5d906++;
+                processedFiles++;
 
                 ValidateFilename(ref folderName);
 
                 var subFolder = string.Empty;
-                if (c32bcbbc3318ee734e58efa84e8f528c0.Checked || cc07b21c96ebee0d39bfb239241715a61.Checked)
+                if (chkExtractParts.Checked || chkSplitPages.Checked)
                 {
                     // folderName is the title before ".pdf" and the page number were added, so
                     // subfolder names and prefixes use the bare title.
                     if (destFolder == rootFolder)
-                        subFolder = destFolder + "\\" + folderName;
+                        subFolder = destFolder + Path.DirectorySeparatorChar + folderName;
                     else
                         subFolder = destFolder + "_" + folderName;
                 }
                 else
                 {
-                    subFolder = destFolder + "\\" + folderName;
+                    subFolder = destFolder + Path.DirectorySeparatorChar + folderName;
                 }
 
                 if (b1 != null)
                 {
-                    if (!c32bcbbc3318ee734e58efa84e8f528c0.Checked && !cc07b21c96ebee0d39bfb239241715a61.Checked)
+                    if (!chkExtractParts.Checked && !chkSplitPages.Checked)
                     {
                         // Only folder mode creates directories. The prefix modes build flat names
                         // in the root.
@@ -436,17 +437,17 @@ namespace EMLConverterWizard
                     int p = 0;
                     foreach (Dictionary<String, Object> bookmarks in b1)
                     {
-                        if (c509111b0b0f3f97cd39518244d87d933)
+                        if (userCanceled)
                         {
                             break;
                         }
 
-                        IList<Dictionary<String, Object>> kids = null;
+                        IList<INullValueDictionary<String, Object>> kids = null;
                         var childTitle = string.Empty;
                         int childPage = 0;
                         foreach (var k in bookmarks.Keys)
                         {
-                            if (c509111b0b0f3f97cd39518244d87d933)
+                            if (userCanceled)
                             {
                                 break;
                             }
@@ -461,7 +462,7 @@ namespace EMLConverterWizard
 
                             if (k.Equals("Kids"))
                             {
-                                kids = (IList<Dictionary<String, Object>>)bookmarks[k];
+                                kids = (IList<INullValueDictionary<String, Object>>)bookmarks[k];
                             }
 
                             if (k.Equals("Page"))
@@ -525,7 +526,7 @@ namespace EMLConverterWizard
                         var lastComingEntry = line.Substring(idx + 1);
                         if (tempDestFolder == lastComingEntry)
                         {
-                            idx = line.LastIndexOf('\\');
+                            idx = line.LastIndexOf(Path.DirectorySeparatorChar);
                             if (idx != -1)
                             {
                                 lastFileIdx = fileEntriescl[i].Substring(idx + 1);
@@ -588,7 +589,7 @@ namespace EMLConverterWizard
                         
                         if (isNumberedInOS)
                         {
-                            if (cf34d7256c61c5cac93a5f4619c10a2f9.Contains(sp + 1))
+                            if (dictMainIndexes_PartsData.Contains(sp + 1))
                             {
                                 isNumberedInOS = false;
                             }
@@ -605,7 +606,7 @@ namespace EMLConverterWizard
 
                         if (f == fileEntriescl.Length - 1)
                         {
-                            if (cf34d7256c61c5cac93a5f4619c10a2f9.Contains(sp + 1))
+                            if (dictMainIndexes_PartsData.Contains(sp + 1))
                             {
                                 isNumberedInOS = false;
                                 break;

@@ -42,16 +42,16 @@ namespace EMLConverterWizard
                     }
                 }
                 //If dir not updated, use PDF FILE location
-                if (dir.Length > 0) dir += "\\AttachedFiles\\";
-                else dir = PDFDIRECTORY + "\\AttachedFiles\\";
+                if (dir.Length > 0) dir += Path.DirectorySeparatorChar;
+                else dir = PDFDIRECTORY + Path.DirectorySeparatorChar;
                 string baseDir = Path.GetFullPath(@"" + dir);
 
 				foreach (PdfName key in efDict.Keys)
 				{
 					PdfObject urlObject = efDict.GetAsIndirectObject(key);
-					PRStream stream = (PRStream)PdfReader.GetPdfObject(urlObject);
+					PrStream stream = (PrStream)PdfReader.GetPdfObject(urlObject);
 					// Both paths are resolved with GetFullPath, so names that resolve outside the
-					// AttachedFiles folder are skipped.
+					// folder are skipped.
 					string target = Path.GetFullPath(@"" + dir + refer.GetAsString(key).ToString());
 					if (!target.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
 						continue;

@@ -11,6 +11,7 @@ namespace EMLConverterWizard
     using System.Threading;
     using iTextSharp.text.pdf.security;
     using System.Text;
+    using System.util;
 
     public partial class MainWindow : Form
     {
@@ -63,19 +64,19 @@ namespace EMLConverterWizard
                             {
                                 // While paused, each remaining file is skipped without being
                                 // opened, but the loop still runs to the end of the list.
-                                if (!bPauseApp)
+                                if (!userCanceled)
                                 {
                                     //
                                     // Reporting file processing
                                     //
-                                    updateReportingForProcessingFiles(num);
+                                    UpdateProgress(num);
                                     num++;
 
                                     string folderName = string.Empty;
                                     string currentFolderName = string.Empty;
 
                                     bool bFileProcessed = false;
-                                    int index = strTreePath.LastIndexOf('\\');
+                                    int index = strTreePath.LastIndexOf(Path.DirectorySeparatorChar);
                                     if (index != -1)
                                     {
                                         // The output folder takes the full file name, extension
@@ -84,7 +85,7 @@ namespace EMLConverterWizard
                                         folderName = strTreePath.Substring(index + 1);
                                         currentFolderName = folderName;
                                     }
-                                    string strThisFolderPath = folderPath + "\\" + folderName;
+                                    string strThisFolderPath = folderPath + Path.DirectorySeparatorChar + folderName;
                                     if (!Directory.Exists(strThisFolderPath))
                                     {
                                         DirectoryInfo di = Directory.CreateDirectory(strThisFolderPath);
@@ -94,8 +95,8 @@ namespace EMLConverterWizard
                                     {
                                         // The part tables are per portfolio, so they are emptied
                                         // before each portfolio is read.
-                                        _P2P_partsHash.Clear();
-                                        _P2P_partNameHash.Clear();
+                                        objectNumbers.Clear();
+                                        folderPaths.Clear();
 
                                         PdfReader pdfReader = new PdfReader(strTreePath);
                                         PdfDictionary dict = pdfReader.Catalog;
@@ -108,11 +109,11 @@ namespace EMLConverterWizard
                                         // ignored, and attachment extraction below still runs.
                                         try
                                         {
-                                            PdfDictionary collectCol = (PdfDictionary)dict.GetAsDict(PdfName.COLLECTION);
+                                            PdfDictionary collectCol = (PdfDictionary)dict.GetAsDict(PdfName.Collection);
                                             if (collectCol != null)
                                             {
                                                 collection = collectCol.GetAsDict(_collectionOrderName);
-                                                readPDFParts(collection, strThisFolderPath);
+                                                CreateOutlineFolders(collection, strThisFolderPath);
                                             }
                                         }
                                         catch
@@ -122,27 +123,27 @@ namespace EMLConverterWizard
                                         // END : Part test
                                         //
 
-                                        PdfDictionary namesc = dict.GetAsDict(PdfName.NAMES);
+                                        PdfDictionary namesc = dict.GetAsDict(PdfName.Names);
                                         // A file without a Names or EmbeddedFiles entry throws
                                         // here. The outer catch then leaves bFileProcessed false,
                                         // and the file is handled by the else branch as a plain
                                         // PDF.
-                                        PdfDictionary EmbeddedFilesc = namesc.GetAsDict(PdfName.EMBEDDEDFILES);
+                                        PdfDictionary EmbeddedFilesc = namesc.GetAsDict(PdfName.Embeddedfiles);
 
                                         // The name tree array alternates a name string and its
                                         // file-spec dictionary, so each loop pass consumes two
                                         // entries: i2 and i2+1.
-                                        PdfArray arr = EmbeddedFilesc.GetAsArray(PdfName.NAMES);
+                                        PdfArray arr = EmbeddedFilesc.GetAsArray(PdfName.Names);
 
                                         int i2 = 0;
                                         // In trial mode, the check runs before each attachment, so
                                         // at most five attachments are saved once the counter has
                                         // passed 4. The counter is not reset before this loop, so
                                         // it carries over whatever the previous file left.
-                                        while (!(bTrialMode && num_FilesAlreadyExported > 4) && i2 < arr.Size)
+                                        while (!(isUnregistered && processedFiles > 4) && i2 < arr.Size)
                                         {
-                                            readAttachmentsFromPDF(pdfReader, arr.GetAsString(i2++), arr.GetAsDict(i2++), strThisFolderPath);
-                                            num_FilesAlreadyExported++;
+                                            ExtractEmbeddedFiles(pdfReader, arr.GetAsString(i2++), arr.GetAsDict(i2++), strThisFolderPath);
+                                            processedFiles++;
 
                                             // Set only after at least one attachment has been
                                             // read. A portfolio with an empty array therefore
@@ -168,7 +169,7 @@ namespace EMLConverterWizard
                                         // The trial allowance starts again here, so split pages
                                         // get their own limit of five, shared across all
                                         // attachments of this portfolio.
-                                        num_FilesAlreadyExported = 0;
+                                        processedFiles = 0;
 
                                         dictAttachmentParts.Clear();
                                         dictMainIndexes_PartsData.Clear();
@@ -186,7 +187,7 @@ namespace EMLConverterWizard
                                                 if (strTreePath.ToLower().EndsWith(".pdf"))
                                                 {
                                                     folderName = string.Empty;
-                                                    index = strTreePath.LastIndexOf('\\');
+                                                    index = strTreePath.LastIndexOf(Path.DirectorySeparatorChar);
                                                     if (index != -1)
                                                     {
                                                         folderName = strTreePath.Substring(index + 1);
@@ -196,7 +197,7 @@ namespace EMLConverterWizard
                                                     // the extracted file. For
                                                     // "<root>\Case.pdf\Sub\A.pdf", folderPath becomes
                                                     // "<root>\Case.pdf\Sub" and the level is "Sub".
-                                                    index = folderPath.LastIndexOf('\\');
+                                                    index = folderPath.LastIndexOf(Path.DirectorySeparatorChar);
                                                     if (index != -1)
                                                     {
                                                         strCurrNQLevel = folderPath.Substring(index + 1);
@@ -215,7 +216,7 @@ namespace EMLConverterWizard
                                                     outputDocument.Open();
                                                     PdfContentByte cb = pdfWriter.DirectContent;
 
-                                                    IList<Dictionary<string, Object>> bookmarks = SimpleBookmark.GetBookmark(extractedFileReader);
+                                                    IList<INullValueDictionary<string, Object>> bookmarks = SimpleBookmark.GetBookmark(extractedFileReader);
                                                     string strExportLocation = string.Empty;
 
                                                     #region . Split PDFpart by pages and output with parse.csv . 
@@ -231,7 +232,7 @@ namespace EMLConverterWizard
                                                                 // Page files go into a folder named after the
                                                                 // attachment without its extension, next to the
                                                                 // attachment itself.
-                                                                strExportLocation = folderPath + "\\" + strCurrFolderName;
+                                                                strExportLocation = folderPath + Path.DirectorySeparatorChar + strCurrFolderName;
                                                                 if (!Directory.Exists(strExportLocation))
                                                                 {
                                                                     DirectoryInfo di = Directory.CreateDirectory(strExportLocation);
@@ -242,12 +243,12 @@ namespace EMLConverterWizard
                                                                 // "2.pdf" and so on. The trial limit stops after
                                                                 // five page files across all attachments of the
                                                                 // portfolio.
-                                                                while (!(bTrialMode && num_FilesAlreadyExported > 4) && nPage <= extractedFileReader.NumberOfPages)
+                                                                while (!(isUnregistered && processedFiles > 4) && nPage <= extractedFileReader.NumberOfPages)
                                                                 {
                                                                    
-                                                                    string strCurrPDFFilePath = folderPath + "\\" + strCurrFolderName + "\\" + nPage + ".pdf";
-                                                                    extractPDFSplitPages(extractedFileReader, strTreePath, strCurrPDFFilePath, nPage, nPage, strExportLocation);
-                                                                    num_FilesAlreadyExported++;
+                                                                    string strCurrPDFFilePath = folderPath + Path.DirectorySeparatorChar + strCurrFolderName + Path.DirectorySeparatorChar + nPage + ".pdf";
+                                                                    PDFCrop(extractedFileReader, strTreePath, strCurrPDFFilePath, nPage, nPage, strExportLocation);
+                                                                    processedFiles++;
                                                                     nPage++;
                                                                                                                                       
                                                                 }
@@ -259,7 +260,7 @@ namespace EMLConverterWizard
                                                             // portfolio without ".pdf". Rows from every
                                                             // attachment are appended to it.
                                                             string strCSVFileName = currentFolderName.Replace(".pdf", "");
-                                                            string strCSVFilePath = path + "\\" + currentFolderName + "\\" + strCSVFileName + ".csv";
+                                                            string strCSVFilePath = path + Path.DirectorySeparatorChar + currentFolderName + Path.DirectorySeparatorChar + strCSVFileName + ".csv";
                                                             string strParse = string.Empty;
 
                                                             // The header is written only when the file is new. A
@@ -285,7 +286,7 @@ namespace EMLConverterWizard
                                                             {
                                                                 try
                                                                 {
-                                                                    if (bTrialMode && num_CSVParseRowNum > 5) { break; }
+                                                                    if (isUnregistered && num_CSVParseRowNum > 5) { break; }
 
                                                                     string strCSVParseRow = string.Empty;
                                                                     bool bHeading = false;
@@ -299,7 +300,7 @@ namespace EMLConverterWizard
                                                                         strCSVParseRow =
                                                                             strDQ + currentFolderName + strDQ + strComma +
                                                                             strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                            strDQ + folderPath + "\\" + strCurrFolderName + strDQ + strComma +
+                                                                            strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
                                                                             strDQ + strCurrNQLevel + strDQ + strComma +
                                                                             strDQ + strCurrFileName + strDQ + strComma
                                                                             ;
@@ -307,17 +308,17 @@ namespace EMLConverterWizard
                                                                         // Pausing ends the bookmark scan for this page. The
                                                                         // page still gets its fallback row below if no
                                                                         // heading was written.
-                                                                        if (bPauseApp) { break; }
+                                                                        if (userCanceled) { break; }
 
                                                                         int nPageNum = 0;
 
                                                                         string strBookMarkTitle = string.Empty;
-                                                                        IList<Dictionary<string, Object>> kids = null;
+                                                                        IList<INullValueDictionary<string, Object>> kids = null;
                                                                         int nPageTest = 0;
 
                                                                         foreach (var key in dList.Keys)
                                                                         {
-                                                                            if (bPauseApp) { break; }
+                                                                            if (userCanceled) { break; }
 
                                                                             if (key.Equals(BooMarkKeyTitle))
                                                                             {
@@ -333,7 +334,7 @@ namespace EMLConverterWizard
                                                                             }
                                                                             if (key.Equals(BooMarkKeyKids))
                                                                             {
-                                                                                kids = (IList<Dictionary<string, object>>)dList[key];
+                                                                                kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                                             }
                                                                             if (key.Equals(BooMarkKeyStartPage))
                                                                             {
@@ -373,7 +374,7 @@ namespace EMLConverterWizard
                                                                                         strCSVParseRow =
                                                                                             strDQ + currentFolderName + strDQ + strComma +
                                                                                             strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                                            strDQ + folderPath + "\\" + strCurrFolderName + strDQ + strComma +
+                                                                                            strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
                                                                                             strDQ + strCurrNQLevel + strDQ + strComma +
                                                                                             strDQ + strCurrFileName + strDQ + strComma +
                                                                                             strDQ + strBookMarkTitle + strDQ + strComma;
@@ -389,14 +390,14 @@ namespace EMLConverterWizard
                                                                                 strCSVParseRow =
                                                                                             strDQ + currentFolderName + strDQ + strComma +
                                                                                             strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                                            strDQ + folderPath + "\\" + strCurrFolderName + strDQ + strComma +
+                                                                                            strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
                                                                                             strDQ + strCurrNQLevel + strDQ + strComma +
                                                                                             strDQ + strCurrFileName + strDQ + strComma +
                                                                                             strDQ + strBookMarkTitle + strDQ + strComma;
                                                                                 // strCSVParseRow and bHeading are passed by ref, so
                                                                                 // changes made for child bookmarks are seen by the
                                                                                 // heading test below.
-                                                                                readPDFBookMarks(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, folderName);
+                                                                                PDFSplitWithBookmarksForAllLevels(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, folderName);
                                                                             }
                                                                         }
                                                                     }
@@ -408,7 +409,7 @@ namespace EMLConverterWizard
                                                                         strCSVParseRow =
                                                                            strDQ + currentFolderName + strDQ + strComma +
                                                                            strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                           strDQ + folderPath + "\\" + strCurrFolderName + strDQ + strComma +
+                                                                           strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
                                                                            strDQ + strCurrNQLevel + strDQ + strComma +
                                                                            strDQ + strCurrFileName + strDQ + strComma;
 
@@ -430,17 +431,17 @@ namespace EMLConverterWizard
                                                             // path.
                                                             foreach (Dictionary<string, object> dList in bookmarks)
                                                             {
-                                                                if (bPauseApp) { break; }
+                                                                if (userCanceled) { break; }
 
                                                                 int nPageNum = 0;
 
                                                                 string strBookMarkTitle = string.Empty;
-                                                                IList<Dictionary<string, Object>> kids = null;
+                                                                IList<INullValueDictionary<string, Object>> kids = null;
                                                                 int nPageTest = 0;
 
                                                                 foreach (var key in dList.Keys)
                                                                 {
-                                                                    if (bPauseApp) { break; }
+                                                                    if (userCanceled) { break; }
 
                                                                     if (key.Equals(BooMarkKeyTitle))
                                                                     {
@@ -453,7 +454,7 @@ namespace EMLConverterWizard
                                                                     }
                                                                     if (key.Equals(BooMarkKeyKids))
                                                                     {
-                                                                        kids = (IList<Dictionary<string, object>>)dList[key];
+                                                                        kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                                     }
                                                                     if (key.Equals(BooMarkKeyStartPage))
                                                                     {
@@ -470,7 +471,7 @@ namespace EMLConverterWizard
                                                                 {
                                                                     // Both output paths given here are the portfolio's
                                                                     // folder.
-                                                                    readAttachmentParts(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, strThisFolderPath, null, strExportLocation, strThisFolderPath);
+                                                                    PDFSplitWithBookmarks(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, strThisFolderPath, null, strExportLocation, strThisFolderPath);
                                                                 }
                                                             }
                                                         }
@@ -492,7 +493,7 @@ namespace EMLConverterWizard
                                         // This branch handles a PDF with no readable attachments
                                         // as the document itself. The trial counter and part
                                         // tables start fresh for it.
-                                        num_FilesAlreadyExported = 0;
+                                        processedFiles = 0;
 
                                         dictAttachmentParts.Clear();
                                         dictMainIndexes_PartsData.Clear();
@@ -507,7 +508,7 @@ namespace EMLConverterWizard
                                             outputDocument.Open();
                                             PdfContentByte cb = pdfWriter.DirectContent;
 
-                                            IList<Dictionary<string, Object>> bookmarks = SimpleBookmark.GetBookmark(extractedFileReader);
+                                            IList<INullValueDictionary<string, Object>> bookmarks = SimpleBookmark.GetBookmark(extractedFileReader);
                                             string strExportLocation = string.Empty;
 
                                             /* Not Inner File Structure */
@@ -525,15 +526,15 @@ namespace EMLConverterWizard
                                                         // Here folderPath and folderName still describe the
                                                         // input file, so this folder is the same one created
                                                         // above for it.
-                                                        strExportLocation = folderPath + "\\" + folderName;
+                                                        strExportLocation = folderPath + Path.DirectorySeparatorChar + folderName;
                                                         if (!Directory.Exists(strExportLocation)) { Directory.CreateDirectory(strExportLocation); }
 
                                                         int nPage = 1;
-                                                        while (!(bTrialMode && num_FilesAlreadyExported > 4) && nPage <= extractedFileReader.NumberOfPages)
+                                                        while (!(isUnregistered && processedFiles > 4) && nPage <= extractedFileReader.NumberOfPages)
                                                         {
-                                                            string strCurrPDFFileName = folderPath + "\\" + folderName + "\\" + nPage + ".pdf";
-                                                            extractPDFSplitPages(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
-                                                            num_FilesAlreadyExported++;
+                                                            string strCurrPDFFileName = folderPath + Path.DirectorySeparatorChar + folderName + Path.DirectorySeparatorChar + nPage + ".pdf";
+                                                            PDFCrop(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
+                                                            processedFiles++;
                                                             nPage++;
 
                                                         }
@@ -541,7 +542,7 @@ namespace EMLConverterWizard
                                                     catch { }
 
                                                     string strCSVFileName = currentFolderName.Replace(".pdf", "");
-                                                    string strCSVFilePath = folderPath + "\\" + folderName + "\\" + strCSVFileName + ".csv";
+                                                    string strCSVFilePath = folderPath + Path.DirectorySeparatorChar + folderName + Path.DirectorySeparatorChar + strCSVFileName + ".csv";
 
 
                                                     string strParse = string.Empty;
@@ -561,7 +562,7 @@ namespace EMLConverterWizard
                                                         try
                                                         {
                                                             // In trial mode, only the first five pages get rows.
-                                                            if (bTrialMode && num_CSVParseRowNum > 5) { break; }
+                                                            if (isUnregistered && num_CSVParseRowNum > 5) { break; }
 
                                                             string strCSVParseRow = string.Empty;
                                                             bool bHeading = false;
@@ -574,21 +575,21 @@ namespace EMLConverterWizard
                                                                 strCSVParseRow =
                                                                        strDQ + currentFolderName + strDQ + strComma +
                                                                        strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                       strDQ + folderPath + "\\" + folderName + strDQ + strComma
+                                                                       strDQ + folderPath + Path.DirectorySeparatorChar + folderName + strDQ + strComma
                                                                        ;
 
-                                                                if (bPauseApp) { break; }
+                                                                if (userCanceled) { break; }
 
                                                                 int nPageNum = 0;
 
                                                                 string strBookMarkTitle = string.Empty;
                                                                 int nPageTest = 0;
 
-                                                                IList<Dictionary<string, Object>> kids = null;
+                                                                IList<INullValueDictionary<string, Object>> kids = null;
 
                                                                 foreach (var key in dList.Keys)
                                                                 {
-                                                                    if (bPauseApp) { break; }
+                                                                    if (userCanceled) { break; }
 
                                                                     if (key.Equals(BooMarkKeyTitle))
                                                                     {
@@ -601,7 +602,7 @@ namespace EMLConverterWizard
                                                                     }
                                                                     if (key.Equals(BooMarkKeyKids))
                                                                     {
-                                                                        kids = (IList<Dictionary<string, object>>)dList[key];
+                                                                        kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                                     }
                                                                     if (key.Equals(BooMarkKeyStartPage))
                                                                     {
@@ -630,7 +631,7 @@ namespace EMLConverterWizard
                                                                                 strCSVParseRow =
                                                                                     strDQ + currentFolderName + strDQ + strComma +
                                                                                     strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                                    strDQ + folderPath + "\\" + folderName + strDQ + strComma;
+                                                                                    strDQ + folderPath + Path.DirectorySeparatorChar + folderName + strDQ + strComma;
 
                                                                                 bHeading = true;
 
@@ -641,12 +642,12 @@ namespace EMLConverterWizard
                                                                         strCSVParseRow =
                                                                                        strDQ + currentFolderName + strDQ + strComma +
                                                                                        strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                                                       strDQ + folderPath + "\\" + folderName + strDQ + strComma +
+                                                                                       strDQ + folderPath + Path.DirectorySeparatorChar + folderName + strDQ + strComma +
                                                                                        strDQ + strBookMarkTitle + strDQ + strComma;
                                                                         // The last argument here is the input file name,
                                                                         // whereas the portfolio branch passes the
                                                                         // attachment's name.
-                                                                        readPDFBookMarks(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, currentFolderName);
+                                                                        PDFSplitWithBookmarksForAllLevels(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, currentFolderName);
 
                                                                     }
                                                                 }
@@ -656,7 +657,7 @@ namespace EMLConverterWizard
                                                                 strCSVParseRow =
                                                                strDQ + currentFolderName + strDQ + strComma +
                                                                strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
-                                                               strDQ + folderPath + "\\" + folderName + strDQ + strComma;
+                                                               strDQ + folderPath + Path.DirectorySeparatorChar + folderName + strDQ + strComma;
 
                                                                 File.AppendAllText(strCSVFilePath, "\r\n");
                                                                 File.AppendAllText(strCSVFilePath, strCSVParseRow);
@@ -681,7 +682,7 @@ namespace EMLConverterWizard
                                                             // "Attachment Parts". The regrouping step below
                                                             // reads from these files and deletes them
                                                             // afterwards.
-                                                            strExportLocation = folderPath + "\\" + folderName + "\\Attachment Parts";
+                                                            strExportLocation = folderPath + Path.DirectorySeparatorChar + folderName + Path.DirectorySeparatorChar + "Attachment Parts";
 
                                                             if (!Directory.Exists(strExportLocation))
                                                             {
@@ -691,10 +692,10 @@ namespace EMLConverterWizard
                                                             int nPage = 1;
                                                             // This loop is limited by pausing only, not by the
                                                             // trial counter.
-                                                            while (!bPauseApp && nPage <= extractedFileReader.NumberOfPages)
+                                                            while (!userCanceled && nPage <= extractedFileReader.NumberOfPages)
                                                             {
-                                                                string strCurrPDFFileName = folderPath + "\\" + folderName + "\\Attachment Parts\\" + nPage + ".pdf";
-                                                                extractPDFSplitPages(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
+                                                                string strCurrPDFFileName = folderPath + Path.DirectorySeparatorChar + folderName + Path.DirectorySeparatorChar + "Attachment Parts" + Path.DirectorySeparatorChar + nPage + ".pdf";
+                                                                PDFCrop(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
                                                                 nPage++;
 
                                                             }
@@ -704,17 +705,17 @@ namespace EMLConverterWizard
 
                                                     foreach (Dictionary<string, object> dList in bookmarks)
                                                     {
-                                                        if (bPauseApp) { break; }
+                                                        if (userCanceled) { break; }
 
                                                         int nPageNum = 0;
 
                                                         string strBookMarkTitle = string.Empty;
-                                                        IList<Dictionary<string, Object>> kids = null;
+                                                        IList<INullValueDictionary<string, Object>> kids = null;
                                                         int nPageTest = 0;
 
                                                         foreach (var key in dList.Keys)
                                                         {
-                                                            if (bPauseApp) { break; }
+                                                            if (userCanceled) { break; }
 
                                                             if (key.Equals(BooMarkKeyTitle))
                                                             {
@@ -727,7 +728,7 @@ namespace EMLConverterWizard
                                                             }
                                                             if (key.Equals(BooMarkKeyKids))
                                                             {
-                                                                kids = (IList<Dictionary<string, object>>)dList[key];
+                                                                kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                             }
                                                             if (key.Equals(BooMarkKeyStartPage))
                                                             {
@@ -747,7 +748,7 @@ namespace EMLConverterWizard
                                                                 // This resolves to the same "Attachment Parts"
                                                                 // folder as strExportLocation above, because
                                                                 // folderPath is unchanged in this branch.
-                                                                strAttachmentPartsPath = strThisFolderPath + "\\" + "Attachment Parts";
+                                                                strAttachmentPartsPath = strThisFolderPath + Path.DirectorySeparatorChar + "Attachment Parts";
                                                                 if (!Directory.Exists(strAttachmentPartsPath))
                                                                 {
                                                                     DirectoryInfo di = Directory.CreateDirectory(strAttachmentPartsPath);
@@ -755,11 +756,11 @@ namespace EMLConverterWizard
 
                                                                 // Parts are written into "Attachment Parts", so the
                                                                 // regrouping step below can find them by file name.
-                                                                readAttachmentParts(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, strAttachmentPartsPath, null, strExportLocation, strAttachmentPartsPath);
+                                                                PDFSplitWithBookmarks(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, strAttachmentPartsPath, null, strExportLocation, strAttachmentPartsPath);
                                                             }
                                                             else
                                                             {
-                                                                readAttachmentParts(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, strThisFolderPath, null, strExportLocation, strThisFolderPath);
+                                                                PDFSplitWithBookmarks(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, strThisFolderPath, null, strExportLocation, strThisFolderPath);
                                                             }
                                                         }
                                                     }
@@ -779,10 +780,10 @@ namespace EMLConverterWizard
 
                                                     for (int i2 = 0; i2 < sparseFilesPaths.Length; i2++)
                                                     {
-                                                        if (bPauseApp) { break; }
+                                                        if (userCanceled) { break; }
                                                         // Trial mode regroups only the first five files in
                                                         // the list.
-                                                        if (bTrialMode && i2 > 4) { break; }
+                                                        if (isUnregistered && i2 > 4) { break; }
 
                                                         try
                                                         {
@@ -804,30 +805,30 @@ namespace EMLConverterWizard
                                                                 // nMaxPageCount stays -1 unless a last page for this
                                                                 // start is found. The returned flag feeds the
                                                                 // single-page branch below.
-                                                                bool bFoundMoreThanOne = getMaximumPageCount(extractedFileReader, str_pageNum, sparseFilesPaths, ref nMaxPageCount);
+                                                                bool bFoundMoreThanOne = VerifyContinuousFilenumber(extractedFileReader, str_pageNum, sparseFilesPaths, ref nMaxPageCount);
 
                                                                 // A range was found, so pages start through
                                                                 // nMaxPageCount are written again from the source
                                                                 // PDF as one file. The file takes the name
-                                                                // getSourcePDF picks for that start page.
+                                                                // VerifyInIndexEntries picks for that start page.
                                                                 if (nMaxPageCount != -1) // if more than one page
                                                                 {
                                                                     string strSourceFile = string.Empty;
 
-                                                                    getSourcePDF(str_pageNum + ".pdf", sparseFilesPaths, ref strSourceFile);
+                                                                    VerifyInIndexEntries(str_pageNum + ".pdf", sparseFilesPaths, ref strSourceFile);
 
-                                                                    string strNewLocation = folderPath + "\\" + folderName;
+                                                                    string strNewLocation = folderPath + Path.DirectorySeparatorChar + folderName;
                                                                     if (!Directory.Exists(strNewLocation))
                                                                     {
                                                                         DirectoryInfo di = Directory.CreateDirectory(strNewLocation);
                                                                     }
 
-                                                                    string strNewFilePath = strNewLocation + "\\" + strSourceFile;
+                                                                    string strNewFilePath = strNewLocation + Path.DirectorySeparatorChar + strSourceFile;
 
                                                                     // Convert.ToInt16 limits page numbers to 32767. A
                                                                     // non-numeric suffix throws, and the catch skips
                                                                     // just this file.
-                                                                    extractPDFSplitPages(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), nMaxPageCount, strNewLocation);
+                                                                    PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), nMaxPageCount, strNewLocation);
 
                                                                     // Paths written here are remembered so that the
                                                                     // single-page branch does not write over a file
@@ -849,26 +850,26 @@ namespace EMLConverterWizard
                                                                 }
                                                                 else if (!bFoundMoreThanOne)
                                                                 {
-                                                                    string strNewLocation = folderPath + "\\" + folderName;
+                                                                    string strNewLocation = folderPath + Path.DirectorySeparatorChar + folderName;
                                                                     if (!Directory.Exists(strNewLocation))
                                                                     {
                                                                         Directory.CreateDirectory(strNewLocation);
                                                                     }
 
                                                                     string strSourceFile = string.Empty;
-                                                                    int nPageIndex = str.LastIndexOf('\\');
+                                                                    int nPageIndex = str.LastIndexOf(Path.DirectorySeparatorChar);
                                                                     if (nPageIndex != -1)
                                                                     {
                                                                         strSourceFile = sparseFilesPaths[i2].Substring(nPageIndex + 1);
                                                                     }
 
-                                                                    string strNewFilePath = strNewLocation + "\\" + strSourceFile;
+                                                                    string strNewFilePath = strNewLocation + Path.DirectorySeparatorChar + strSourceFile;
 
                                                                     // Skipped if a file of the same name was already
                                                                     // produced by a range above.
                                                                     if (!_asciiParserSFsPathHolder.Contains(strNewFilePath))
                                                                     {
-                                                                        extractPDFSplitPages(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), Convert.ToInt16(str_pageNum), strNewLocation);
+                                                                        PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), Convert.ToInt16(str_pageNum), strNewLocation);
                                                                         for (int i3 = Convert.ToInt16(str_pageNum); i3 <= Convert.ToInt16(str_pageNum); i3++)
                                                                         {
                                                                             if (!dictMainIndexes_PartsData.Contains(i3))

@@ -24,7 +24,7 @@ namespace EMLConverterWizard
         {
             try
             {
-                progressCount = 0;                
+                processedFiles = 0;                
                 int intLength = strSourceDirectory.Length;               
                 string strTemp = String.Empty;
                 int intCount = 0;
@@ -34,21 +34,21 @@ namespace EMLConverterWizard
                     // processed.
                     try
                     {
-                        // isBusy stops the loop before the next file, and the same flag later
+                        // userCanceled stops the loop before the next file, and the same flag later
                         // picks the not-complete message.
-                        if (isBusy == true)
+                        if (userCanceled == true)
                             break;
 
                         try
                         {
-                            if (rootPrefix.Length == 0)
+                            if (SourcePath.Length == 0)
                             {
                                 // With no root prefix, the source root is derived again for each
                                 // file as the path up to the first backslash found from index 3
                                 // on, which skips the drive's own separator: "C:\Mail\Box\a.mbox"
                                 // gives "C:\Mail". A path shorter than three characters throws
                                 // here, and the empty catch keeps the previous root.
-                                int nIndex = srcMboxFiles[i].ToString().IndexOf("\\", 3);
+                                int nIndex = srcMboxFiles[i].ToString().IndexOf(Path.DirectorySeparatorChar, 3);
                                 if (nIndex != -1)
                                 {
                                     string strTempDest = srcMboxFiles[i].ToString().Substring(0, nIndex);
@@ -67,7 +67,7 @@ namespace EMLConverterWizard
                         }
 
                         string strLastFolder = String.Empty;
-                        int iIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        int iIndex = srcMboxFiles[i].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (iIndex != -1)
                         {
                             strLastFolder = srcMboxFiles[i].ToString().Substring(iIndex + 1);
@@ -91,14 +91,14 @@ namespace EMLConverterWizard
                         // The output root is the destination plus the last segment of the source
                         // root, so destination "D:\Out" and root "C:\Mail" give "D:\Out\Mail". A
                         // failure to create it is ignored and the run goes on.
-                        iIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                        iIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (iIndex != -1)
                         {
                             strMainDirectory = strSourceDirectory.ToString().Substring(iIndex + 1);
                             strDirSource = strMainDirectory;
                             try
                             {
-                                strDirSource = destinationTextBox.Text + '\\' + strDirSource;
+                                strDirSource = textBoxOutputFile.Text + Path.DirectorySeparatorChar + strDirSource;
 
                                 if (!System.IO.Directory.Exists(strDirSource))
                                 {
@@ -111,7 +111,7 @@ namespace EMLConverterWizard
                         }
                         else
                         {
-                            strDirSource = destinationTextBox.Text;
+                            strDirSource = textBoxOutputFile.Text;
                         }
                        if(strSourceDirectory!=srcMboxFiles[i].ToString())
                         {
@@ -120,7 +120,7 @@ namespace EMLConverterWizard
                             // "A\B\x.mbox", so "A" and then "A\B" are created under the output
                             // root.
                             string strSubDirectories = srcMboxFiles[i].ToString().Substring(intLength + 1);
-                            iIndex = strSourceDirectory.ToString().LastIndexOf('\\');
+                            iIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                             if (iIndex != -1)
                             {
                                 // The loop is entered only because the root holds a backslash.
@@ -128,17 +128,17 @@ namespace EMLConverterWizard
                                 // only the file name is left.
                                 while (iIndex != -1)
                                 {
-                                    iIndex = strSubDirectories.IndexOf('\\');
+                                    iIndex = strSubDirectories.IndexOf(Path.DirectorySeparatorChar);
                                     if (iIndex != -1)
                                     {
                                         string strSubdir = strSubDirectories.Substring(0, iIndex);
-                                        if (!System.IO.Directory.Exists(strDirSource + '\\' + strSubdir))
+                                        if (!System.IO.Directory.Exists(strDirSource + Path.DirectorySeparatorChar + strSubdir))
                                         {
-                                            strDirSource = strDirSource + '\\' + strSubdir;
+                                            strDirSource = strDirSource + Path.DirectorySeparatorChar + strSubdir;
                                             System.IO.DirectoryInfo dirInfosub = System.IO.Directory.CreateDirectory(strDirSource);
                                         }
                                         else
-                                            strDirSource = strDirSource + '\\' + strSubdir;
+                                            strDirSource = strDirSource + Path.DirectorySeparatorChar + strSubdir;
                                         strSubDirectories = strSubDirectories.Remove(0, iIndex + 1);
                                     }
                                 }
@@ -147,7 +147,7 @@ namespace EMLConverterWizard
 
 
 						string strCompareMailBoxLocation = string.Empty;
-                        int nLastIndex = srcMboxFiles[i].ToString().LastIndexOf('\\');
+                        int nLastIndex = srcMboxFiles[i].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (nLastIndex != -1)
                         {
                             strCompareMailBoxLocation = srcMboxFiles[i].ToString().Substring(0, nLastIndex);
@@ -180,24 +180,24 @@ namespace EMLConverterWizard
 
                 string processStatus = String.Empty;
 
-                if (isBusy == true)
+                if (userCanceled == true)
                     processStatus = Strings.ResultsNotComplete;
                 else
                     processStatus = Strings.ResultsComplete;      
                 
-				processStatus += Strings.ResultsSaved + destinationTextBox.Text.Trim();
+				processStatus += Strings.ResultsSaved + textBoxOutputFile.Text.Trim();
 
                 // Explorer is opened with the destination read here, before ResetUi runs, and only
                 // if that folder exists.
-                string strDestinationFolder = destinationTextBox.Text;
+                string strDestinationFolder = textBoxOutputFile.Text;
 
 				ResetUi();
-                DialogResult drResult = TopMostMessageBox.Show(processStatus, applicationTitle);
+                DialogResult drResult = TopMostMessageBox.Show(processStatus, strApplicationTitle);
 
-                if(showFinalMessage == true)
+                if(isPro == true)
                 {
                     processStatus = Strings.ExeON;
-                    DialogResult drAgainResult = TopMostMessageBox.Show(processStatus, applicationTitle);
+                    DialogResult drAgainResult = TopMostMessageBox.Show(processStatus, strApplicationTitle);
                 }
 
                 if (System.IO.Directory.Exists(strDestinationFolder))
@@ -214,7 +214,7 @@ namespace EMLConverterWizard
 		{
 			// Returns the text before the last backslash, or the whole path if there is none, so
 			// "C:\Mail\a.mbox" gives "C:\Mail".
-			int nIndex = strFilePath.LastIndexOf("\\");
+			int nIndex = strFilePath.LastIndexOf(Path.DirectorySeparatorChar);
 			if(nIndex != -1)
 				return strFilePath.Substring(0, nIndex);
 			else 
@@ -227,16 +227,16 @@ namespace EMLConverterWizard
             {
                 try
                 {
-                    if (workerThread != null && workerThread.IsAlive)
+                    if (processingThread != null && processingThread.IsAlive)
                     {
                         // The worker is suspended only while the warning is shown and is resumed
                         // before the close is cancelled, so a running worker always blocks
                         // closing.
-                        if (workerThread != null)
-                            workerThread.Suspend();
-                        System.Windows.Forms.MessageBox.Show(Strings.CloseWhileRunning, applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                        if (workerThread != null)
-                            workerThread.Resume();
+                        if (processingThread != null)
+                            processingThread.Suspend();
+                        System.Windows.Forms.MessageBox.Show(Strings.CloseWhileRunning, strApplicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                        if (processingThread != null)
+                            processingThread.Resume();
                         e.Cancel = true;
                         return;
                     }
@@ -245,7 +245,7 @@ namespace EMLConverterWizard
                 {
                 }
 
-                DialogResult drResult = System.Windows.Forms.MessageBox.Show(Strings.ConfirmExit, applicationTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                DialogResult drResult = System.Windows.Forms.MessageBox.Show(Strings.ConfirmExit, strApplicationTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 // Confirming ends the whole process at once, including any background thread. An
                 // exception thrown before Cancel is set is swallowed, and the form then closes.
                 if (drResult == DialogResult.Yes)
@@ -276,10 +276,10 @@ namespace EMLConverterWizard
             {
                 if (System.IO.File.Exists(Strings.ConversionResultTextFile))
                 {
-                    // Runs the file at Strings.ConversionResultTextFile with processArguments and
+                    // Runs the file at Strings.ConversionResultTextFile with strCommandLineParams and
                     // blocks the UI thread until it exits. The tree and default output folder are
                     // refreshed only afterwards, and nothing runs if the file is missing.
-                    System.Diagnostics.Process oprocess = System.Diagnostics.Process.Start(Strings.ConversionResultTextFile, processArguments);
+                    System.Diagnostics.Process oprocess = System.Diagnostics.Process.Start(Strings.ConversionResultTextFile, strCommandLineParams);
                     oprocess.WaitForExit();
                     ReloadSourceTree();
                     bool bResult = SetDefaultOutputFolder();
@@ -310,56 +310,56 @@ namespace EMLConverterWizard
         {
             try
             {
-                System.Windows.Forms.DialogResult oResult = openFileDialog.ShowDialog();
+                System.Windows.Forms.DialogResult oResult = openFileDialogInput.ShowDialog();
 
                 if (oResult != DialogResult.Cancel)
                 {
                     isDefaultSource = true;
 
-                    String[] arrFileNames = openFileDialog.FileNames;
+                    String[] arrFileNames = openFileDialogInput.FileNames;
                     int nlength = arrFileNames.Length;
 
                     if (nlength > 0)
                     {
                         // Only the first file's folder is shown as the source, and isDefaultSource
                         // tells FillTree to list the picked files.
-                        int nIndex = arrFileNames[0].ToString().LastIndexOf('\\');
+                        int nIndex = arrFileNames[0].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (nIndex != -1)
                         {
                             String strFilePath = arrFileNames[0].Substring(0, nIndex);
 
-                            sourcePathTextBox.Text = strFilePath;
+                            textBoxInputFile.Text = strFilePath;
                         }
                     }
                 }
             }
             catch
             {
-                progressGroupBox.Visible = false;
+                groupBoxLoading.Visible = false;
             }
         }
         
 		/// <summary>
-		/// Runs on the UI thread through the Add delegate. Callers on the worker read lastAddedNode
+		/// Runs on the UI thread through the Add delegate. Callers on the worker read temporaryTreeNode
 		/// right after Invoke returns, and because Invoke waits for this method, that field holds
 		/// the node just added.
 		/// </summary>
 		public void Add1(TreeNode treeNodes, String strSource, int iImage, int yImage)
         {
-            statusLabel2.Text = strSource + " " + Strings.Launched;
-            if (folderTreeView.Nodes.Count == 0)
+            labelLoading.Text = strSource + " " + Strings.Launched;
+            if (treeViewBookmarks.Nodes.Count == 0)
             {
 				// The first node ever added goes at the tree root and treeNodes is ignored. Every
 				// later node goes under treeNodes, which must then be non-null.
-				lastAddedNode = folderTreeView.Nodes.Add(strSource, strSource, iImage, yImage);  
-                folderTreeView.SelectedNode = folderTreeView.Nodes[0];
-                folderTreeView.Focus();
+				temporaryTreeNode = treeViewBookmarks.Nodes.Add(strSource, strSource, iImage, yImage);  
+                treeViewBookmarks.SelectedNode = treeViewBookmarks.Nodes[0];
+                treeViewBookmarks.Focus();
             }            
             else
             {
-				lastAddedNode = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);  
+				temporaryTreeNode = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);  
             }
-            folderTreeView.ExpandAll();
+            treeViewBookmarks.ExpandAll();
         }
         
 		private void PopulateTreeFromFolder(string StrDirectory, TreeNode oParentNode)
@@ -370,9 +370,9 @@ namespace EMLConverterWizard
                 string[] strFiles = System.IO.Directory.GetFiles(StrDirectory, Strings.MboxExtPattern, System.IO.SearchOption.TopDirectoryOnly);
                 for (int i = 0; i < strFiles.Length; i++)
                 {
-                    // stopScanning is checked before each item, so a stop request ends the loops
+                    // loadCancelled is checked before each item, so a stop request ends the loops
                     // at every level of the recursion.
-                    if (stopScanning == true)
+                    if (loadCancelled == true)
                         break;
 
                     strdir = strFiles[i];
@@ -382,15 +382,15 @@ namespace EMLConverterWizard
                     if (strdir.ToLower().EndsWith(Strings.strMboxFileType))
                     {
                         string strMboxFileName = string.Empty;
-                        int nLastIndex = strdir.ToString().LastIndexOf('\\');
+                        int nLastIndex = strdir.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (nLastIndex != -1)
                         {
                             strMboxFileName = strdir.ToString().Substring(nLastIndex + 1);
                         }
                         
                         string strFolder = strMboxFileName;                        
-						folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode,strFolder,23,23});
-						TreeNode oFileNode = lastAddedNode;
+						treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strFolder,23,23});
+						TreeNode oFileNode = temporaryTreeNode;
 						oFileNode.Tag = strdir;
                     }
                 }
@@ -399,13 +399,13 @@ namespace EMLConverterWizard
                 string[] fDirectory = System.IO.Directory.GetDirectories(StrDirectory, Strings.DirectoryPattern, System.IO.SearchOption.TopDirectoryOnly);
                 for (int i = 0; i < fDirectory.Length; i++)
                 {
-                    if (stopScanning == true)
+                    if (loadCancelled == true)
                         break;
 
                     strdir = fDirectory[i];
 
                     string strDirectory = string.Empty;
-                    int nIndex = strdir.ToString().LastIndexOf('\\');
+                    int nIndex = strdir.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                     if (nIndex != -1)
                     {
                         strDirectory = strdir.ToString().Substring(nIndex + 1);
@@ -422,7 +422,7 @@ namespace EMLConverterWizard
                             bool bValue = false;
                             for (int j = 0; j < strfiles.Length; j++)
                             {
-                                if (stopScanning == true)
+                                if (loadCancelled == true)
                                     break;
 
                                 string strfile = strfiles[j];
@@ -435,11 +435,11 @@ namespace EMLConverterWizard
                             }
                             if (bValue == true)
                             {
-								folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode,strDirectory,2,2});
-								TreeNode oFolderNode = lastAddedNode;
+								treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strDirectory,2,2});
+								TreeNode oFolderNode = temporaryTreeNode;
 								// The trailing backslash in the Tag marks a folder node; file
 								// nodes carry the bare file path.
-								oFolderNode.Tag = strdir + "\\";
+								oFolderNode.Tag = strdir + Path.DirectorySeparatorChar;
                                 PopulateTreeFromFolder(strdir, oFolderNode);
                             }
                         }                        
@@ -471,25 +471,25 @@ namespace EMLConverterWizard
                 {
 					// Add1 ignores the null parent only while the tree is empty, so the tree must
 					// have no nodes when FillTree starts.
-					folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
-					oParentNode = lastAddedNode;
+					treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
+					oParentNode = temporaryTreeNode;
 					strDirectory = string.Empty;                    
                     strDirectory = strSourceDirectory;
-					folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode,strDirectory,2,2});
-					oParentNode = lastAddedNode;
+					treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strDirectory,2,2});
+					oParentNode = temporaryTreeNode;
 					oParentNode.Tag = strSourceDirectory;
-                    PopulateTreeFromFolder(sourcePathTextBox.Text, oParentNode);
+                    PopulateTreeFromFolder(textBoxInputFile.Text, oParentNode);
                     FinishTreeLoad();
                 }
                 else
                 {
                     strDirectory = string.Empty;
-                    String[] arrFileNames = openFileDialog.FileNames;
+                    String[] arrFileNames = openFileDialogInput.FileNames;
                     int nlength = arrFileNames.Length;
                     if (nlength > 0)
                     {
                         String strFilePath = string.Empty;
-                        int nIndex = arrFileNames[0].ToString().LastIndexOf('\\');
+                        int nIndex = arrFileNames[0].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (nIndex != -1)
                         {
                             strFilePath = arrFileNames[0].Substring(0, nIndex + 1);
@@ -497,10 +497,10 @@ namespace EMLConverterWizard
                             // that node's Tag keeps no trailing backslash.
                             strSourceDirectory = arrFileNames[0].Substring(0, nIndex);
 
-							folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
-							oParentNode = lastAddedNode;
-							folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode,strSourceDirectory,2,2});
-							oParentNode = lastAddedNode;
+							treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
+							oParentNode = temporaryTreeNode;
+							treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strSourceDirectory,2,2});
+							oParentNode = temporaryTreeNode;
 							oParentNode.Tag = strSourceDirectory;
 
 							for (int i = 0; i < nlength; i++)
@@ -508,7 +508,7 @@ namespace EMLConverterWizard
 								strDirectory = arrFileNames[i];
 
 								String strFolder = string.Empty;
-								int nIndex1 = strDirectory.ToString().LastIndexOf('\\');
+								int nIndex1 = strDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
 								if (nIndex1 != -1)
 								{
 									strFolder = strDirectory.ToString().Substring(nIndex1 + 1);
@@ -524,16 +524,16 @@ namespace EMLConverterWizard
                                 }
 
 								string strNodeName = strFolder;
-								folderTreeView.Invoke(new Add(Add1),new object[]{oParentNode,strNodeName,23,23});
-								TreeNode oFileNode = lastAddedNode;
+								treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strNodeName,23,23});
+								TreeNode oFileNode = temporaryTreeNode;
 								oFileNode.Tag = strDirectory;
 							}
 						}
 
 						// Reached only when at least one file was picked; otherwise this branch
 						// never calls FinishTreeLoad.
-						openFileDialog.FileName = arrFileNames[0];
-						selectedPath = openFileDialog.FileName;                        
+						openFileDialogInput.FileName = arrFileNames[0];
+						selectedPath = openFileDialogInput.FileName;                        
 						FinishTreeLoad();
                     }
                 }
@@ -549,32 +549,32 @@ namespace EMLConverterWizard
 		    try
             {
                 // When called from the worker, this method calls itself again on the UI thread.
-                if (folderTreeView.InvokeRequired)
+                if (treeViewBookmarks.InvokeRequired)
                 {
                     TreeRefreshCallback treeRefresh = new TreeRefreshCallback(FinishTreeLoad);
                     this.Invoke(treeRefresh, new object[] { });
                 }
                 else
                 {   
-					cancelButton.Visible = false;
-					// Clearing stopScanning here lets the next scan start unstopped.
-					stopScanning = false;
-					progressGroupBox.Visible = false;
-					folderTreeView.Sort();                    
-                    if (folderTreeView.Nodes.Count > 0)
+					buttonCancelLoading.Visible = false;
+					// Clearing loadCancelled here lets the next scan start unstopped.
+					loadCancelled = false;
+					groupBoxLoading.Visible = false;
+					treeViewBookmarks.Sort();                    
+                    if (treeViewBookmarks.Nodes.Count > 0)
                     {
 						// After sorting, selectedPath becomes the first root node's FullPath. With
 						// an empty tree it falls back to strSourceDirectory.
-						selectedPath = folderTreeView.Nodes[0].FullPath;
-                        folderTreeView.ExpandAll();
-						folderTreeView.SelectedNode = folderTreeView.Nodes[0];
-                        folderTreeView.Focus();
+						selectedPath = treeViewBookmarks.Nodes[0].FullPath;
+                        treeViewBookmarks.ExpandAll();
+						treeViewBookmarks.SelectedNode = treeViewBookmarks.Nodes[0];
+                        treeViewBookmarks.Focus();
                     }
                     else
                     {
 						selectedPath = strSourceDirectory;
-						folderTreeView.ExpandAll();
-						folderTreeView.Focus();
+						treeViewBookmarks.ExpandAll();
+						treeViewBookmarks.Focus();
                     }
                 }                 
             }
@@ -596,12 +596,12 @@ namespace EMLConverterWizard
 
         private void ConfirmStopScanning(object sender, EventArgs e)
         {
-            DialogResult drResult = System.Windows.Forms.MessageBox.Show(Strings.SearchSubFolder, applicationTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+            DialogResult drResult = System.Windows.Forms.MessageBox.Show(Strings.SearchSubFolder, strApplicationTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
             // Yes stops any scan in progress at its next check; No lets it continue.
             if (drResult == DialogResult.Yes)
-                stopScanning = true;
+                loadCancelled = true;
             else
-                stopScanning = false;
+                loadCancelled = false;
         }
 
 		/// <summary>
@@ -609,10 +609,10 @@ namespace EMLConverterWizard
 		/// </summary>
 		private void ExpandInitialNodes()
 		{			
-			folderTreeView.Nodes.Add(rootNode);         
-			folderTreeView.Nodes[0].Expand();
+			treeViewBookmarks.Nodes.Add(rootNode);         
+			treeViewBookmarks.Nodes[0].Expand();
 			// rootNode must already hold at least one child, or this index throws.
-			folderTreeView.Nodes[0].Nodes[0].Expand();
+			treeViewBookmarks.Nodes[0].Nodes[0].Expand();
 		}
 
 		/// <summary>

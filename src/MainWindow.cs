@@ -715,6 +715,126 @@ namespace EMLConverterWizard
 
         #endregion
 
+        #region chkSplitPages
+
+        private System.Windows.Forms.CheckBox chkSplitPages;
+
+        #endregion
+
+        #region chkExtractParts
+
+        private System.Windows.Forms.CheckBox chkExtractParts;
+
+        #endregion
+
+        #region txtWatermark
+
+        private System.Windows.Forms.TextBox txtWatermark;
+
+        #endregion
+
+        #region buttonBrowseFolder
+
+        private System.Windows.Forms.Button buttonBrowseFolder;
+
+        #endregion
+
+        #region buttonRefresh
+
+        private System.Windows.Forms.Button buttonRefresh;
+
+        #endregion
+
+        #region linkLabelDonate
+
+        private System.Windows.Forms.LinkLabel linkLabelDonate;
+
+        #endregion
+
+        #region isDefaultSource
+
+        private bool isDefaultSource;
+
+        #endregion
+
+        #region messagePrefix
+
+        private string messagePrefix = string.Empty;
+
+        #endregion
+
+        #region selectedPath
+
+        private string selectedPath = string.Empty;
+
+        #endregion
+
+        #region outputFolderName
+
+        private string outputFolderName = string.Empty;
+
+        #endregion
+
+        #region _asciiParserSFsPathHolder
+
+        List<string> _asciiParserSFsPathHolder = new List<string>();
+
+        #endregion
+
+        #region dictAttachmentParts
+
+        List<string> dictAttachmentParts = new List<string>();
+
+        #endregion
+
+        #region dictMainIndexes_PartsData
+
+        List<int> dictMainIndexes_PartsData = new List<int>();
+
+        #endregion
+
+        #region objectNumbers
+
+        List<int> objectNumbers = new List<int>();
+
+        #endregion
+
+        #region folderPaths
+
+        List<string> folderPaths = new List<string>();
+
+        #endregion
+
+        #region _collectionOrderName
+
+        PdfName _collectionOrderName = new PdfName("Folders");
+
+        #endregion
+
+        #region firstChildName
+
+        PdfName firstChildName = new PdfName("Child");
+
+        #endregion
+
+        #region BooMarkKeyTitle
+
+        const string BooMarkKeyTitle = "Title";
+
+        #endregion
+
+        #region BooMarkKeyKids
+
+        const string BooMarkKeyKids = "Kids";
+
+        #endregion
+
+        #region BooMarkKeyStartPage
+
+        const string BooMarkKeyStartPage = "Page";
+
+        #endregion
+
         /// <summary>
         /// Builds the designer controls first, because _setCurrentTab reads them to lay out the
         /// first step.
@@ -925,17 +1045,16 @@ namespace EMLConverterWizard
                             richTextBoxIntro.Visible = false;
                             labelInputFile.Visible = false;
                             panelResults.Visible = false;
-                            // From step 3 onward the Next button is relabelled, and the text it
-                            // gets in step 4 is what button2_Click compares against later.
+                            // From step 3 onward the Next button is relabelled. It keeps this
+                            // text in step 4 until a run starts, which relabels it "&Start Again".
                             buttonNext.Text = "&Write Mark";
                             break;
                         case 4:
                             tabControlWizard.TabPages[0].Text = "Results";
                             panelResults.Visible = true;
                             treeViewBookmarks.Visible = false;
-                            buttonNext.Text = "&Start Again";
-                            // Step 4 also runs setMyRows each time it is shown.
-                            bool resultBool = setMyRows();
+                            // Step 4 also runs SetDefaultOutputFolder each time it is shown.
+                            bool resultBool = SetDefaultOutputFolder();
                             break;
                         default:
                             break;
@@ -1031,7 +1150,7 @@ namespace EMLConverterWizard
                         // request, not as a second run.
                         if (textBoxOutputFile.Text.Trim() != string.Empty)
                         {
-                            processingThread = new Thread(new ThreadStart(NowBurnTheEmail));
+                            processingThread = new Thread(new ThreadStart(CreateFolderStructure));
                             if (processingThread != null)
                             {
                                 buttonNext.Text = "&Start Again";
@@ -1059,20 +1178,26 @@ namespace EMLConverterWizard
             }
             CurrentTab++;
             this._setCurrentTab(CurrentTab);
-            // Entering step 3 reloads the bookmark tree. The old nodes are cleared and the cancel
-            // flag is reset before the background load starts. RunWorkerAsync throws if the worker
-            // is still busy.
+            // Entering step 3 reloads the bookmark tree.
             if (CurrentTab == 3)
             {
-
-                loadCancelled = false;
-
-                if (rootNode != null) rootNode.Nodes.Clear();
-                if (treeViewBookmarks != null) treeViewBookmarks.Nodes.Clear();
-                groupBoxLoading.Visible = true;
-                buttonCancelLoading.Visible = true;
-                backgroundWorkerLoad.RunWorkerAsync();
+                ReloadSourceTree();
             }
+        }
+
+        /// <summary>
+        /// The old nodes are cleared and the cancel flag is reset before the background load
+        /// starts. RunWorkerAsync throws if the worker is still busy.
+        /// </summary>
+        private void ReloadSourceTree()
+        {
+            loadCancelled = false;
+
+            if (rootNode != null) rootNode.Nodes.Clear();
+            if (treeViewBookmarks != null) treeViewBookmarks.Nodes.Clear();
+            groupBoxLoading.Visible = true;
+            buttonCancelLoading.Visible = true;
+            backgroundWorkerLoad.RunWorkerAsync();
         }
 
         /// <summary>
@@ -1113,7 +1238,7 @@ namespace EMLConverterWizard
             TreeNode test = fileNode.Nodes.Add("Loading...");
             int index = rootNode.Nodes.Add(fileNode);
             // The tree is shown through Invoke, so this can run from the background loader.
-            this.Invoke(new MethodInvoker(ShowTreeView));
+            this.Invoke(new MethodInvoker(ExpandInitialNodes));
         }
 
         /// <summary>
@@ -1170,7 +1295,7 @@ namespace EMLConverterWizard
 
         private void MainWindow_Load(object sender, EventArgs e)
         {
-
+            checkRegistry();
         }
     }
 }
