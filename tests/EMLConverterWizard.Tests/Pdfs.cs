@@ -24,7 +24,10 @@ namespace EMLConverterWizard.Tests
     /// <summary>Builds the small PDFs the tests run on, with the same library the program uses.</summary>
     static class Pdfs
     {
-        /// <summary>A document of the given number of pages, each saying its number, with bookmarks.</summary>
+        /// <summary>
+        /// A document of the given number of pages, with bookmarks; page n is 200 + 10n points
+        /// wide, so that a copied page tells where it came from.
+        /// </summary>
         public static byte[] Document(int pages, params Mark[] marks)
         {
             return Write(pages, writer =>
@@ -52,7 +55,7 @@ namespace EMLConverterWizard.Tests
                 foreach (var file in files)
                 {
                     string name = file.Key.Substring(file.Key.IndexOf('>') + 1);
-                    writer.AddFileAttachment(file.Key, PdfFileSpecification.FileEmbedded(writer, null, name, file.Value));
+                    writer.AddFileAttachment(file.Key, PdfFileSpecification.FileEmbedded(writer, name, name, file.Value));
                 }
                 var collection = new PdfCollection(PdfCollection.DETAILS);
                 collection.Put(new PdfName("Folders"), root);
@@ -79,6 +82,7 @@ namespace EMLConverterWizard.Tests
             document.Open();
             for (int i = 1; i <= pages; i++)
             {
+                document.SetPageSize(new Rectangle(200 + 10 * i, 300));
                 document.NewPage();
                 document.Add(new Paragraph("Page " + i));
             }
@@ -93,6 +97,14 @@ namespace EMLConverterWizard.Tests
             int pages = reader.NumberOfPages;
             reader.Close();
             return pages;
+        }
+
+        public static float PageWidth(string path, int page)
+        {
+            var reader = new PdfReader(path);
+            float width = reader.GetPageSize(page).Width;
+            reader.Close();
+            return width;
         }
 
         /// <summary>The text the page's content streams draw, as the raw bytes spell it.</summary>
