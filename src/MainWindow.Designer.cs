@@ -128,6 +128,7 @@ namespace EMLConverterWizard
             this.buttonBrowseFolder.Size = new System.Drawing.Size(80, 24);
             this.buttonBrowseFolder.Text = "F&older...";
             this.buttonBrowseFolder.Click += new System.EventHandler(this.OnBrowseSourceClick);
+            this.buttonBrowseInput.VisibleChanged += delegate { this.buttonBrowseFolder.Visible = this.buttonBrowseInput.Visible; };
             //
             // buttonClearInput
             //
@@ -165,6 +166,7 @@ namespace EMLConverterWizard
             this.buttonRefresh.Size = new System.Drawing.Size(70, 24);
             this.buttonRefresh.Text = "&Refresh";
             this.buttonRefresh.Click += new System.EventHandler(this.RunConverterAndRefresh);
+            this.treeViewBookmarks.VisibleChanged += delegate { this.buttonRefresh.Visible = this.treeViewBookmarks.Visible; };
             //
             // treeViewBookmarks
             //
