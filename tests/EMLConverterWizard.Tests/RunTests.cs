@@ -90,7 +90,7 @@ namespace EMLConverterWizard.Tests
                 string[] messages = wizard.Run(output);
                 Assert.Equal(Wizard.Strings("ResultsComplete") + Wizard.Strings("ResultsSaved") + output, messages[0]);
                 Assert.Equal(Wizard.Strings("ExeON"), messages[1]);
-                Assert.Equal(output + "\n", File.ReadAllText(wizard.Opened));
+                Assert.Equal(output + "\n", Wizard.Wait(() => File.Exists(wizard.Opened) ? File.ReadAllText(wizard.Opened) : null));
                 Assert.True(Directory.Exists(Path.Combine(output, "in", "Doc.pdf")));
                 Assert.Equal("#547", wizard.Text("buttonNext"));
                 Assert.Equal("", wizard.Text("textBoxOutputFile"));

@@ -31,11 +31,22 @@ namespace EMLConverterWizard.Tests
 
         static Wizard()
         {
-            var ui = new Thread(() => { foreach (Action start in starts.GetConsumingEnumerable()) start(); });
+            ui = new Thread(() =>
+            {
+                foreach (Action start in starts.GetConsumingEnumerable())
+                {
+                    try { start(); }
+                    catch (Exception e) { startFailure = e; }
+                }
+            });
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
             ui.Start();
         }
+
+        static readonly Thread ui;
+        static Wizard current;
+        static Exception startFailure;
 
         public readonly MainWindow Window;
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "wizard" + Guid.NewGuid().ToString("N"));
@@ -52,8 +63,13 @@ namespace EMLConverterWizard.Tests
             Process.Start("ln", "-sf /usr/share/fonts/truetype/dejavu/DejaVuSansMono.ttf C:/Windows/Fonts/monofont.ttf").WaitForExit();
 
             starts.Add(() => typeof(MainWindow).Assembly.EntryPoint.Invoke(null, null));
-            Window = Wait(() => OpenForms().OfType<MainWindow>().FirstOrDefault(w => w.IsHandleCreated && w.Visible));
+            Window = Wait(() =>
+            {
+                if (startFailure != null) throw new InvalidOperationException("the program did not start", startFailure);
+                return OpenForms().OfType<MainWindow>().FirstOrDefault(w => w.IsHandleCreated && w.Visible);
+            });
             Call(() => { });
+            current = this;
         }
 
         public T Field<T>(string name)
@@ -196,8 +212,20 @@ namespace EMLConverterWizard.Tests
             answered.Add(box);
             var buttons = (Button[])Get(box, box.GetType(), "buttons");
             box.BeginInvoke(new Action(() => buttons.First(b => b != null && b.Text.Replace("&", "") == button).PerformClick()));
-            Wait(() => OpenForms().Contains(box) ? null : box);
+            Closed(box);
             return (string)Get(box, box.GetType(), "msgbox_text");
+        }
+
+        /// <summary>
+        /// Waits until the dialog is gone and, for a dialog of the window's thread, until that
+        /// thread has left its modal loop, so that what the test does next runs after the handler
+        /// that opened the dialog. A dialog of the run's thread is left alone.
+        /// </summary>
+        static void Closed(Form dialog)
+        {
+            Wait(() => OpenForms().Contains(dialog) ? null : dialog);
+            if (Get(dialog, typeof(Control), "creator_thread") == ui)
+                Wait(() => current.Call(() => new StackTrace().GetFrames().Any(f => f.GetMethod().Name == "ShowDialog")) ? null : dialog);
         }
 
         /// <summary>Waits for the open dialog of a common dialog of the given kind.</summary>
@@ -219,6 +247,7 @@ namespace EMLConverterWizard.Tests
                 ((ComboBox)Get(dialog, typeof(FileDialog), "fileNameComboBox")).Text = string.Join(" ", paths.Select(p => "\"" + p + "\""));
                 ((Button)Get(dialog, typeof(FileDialog), "openSaveButton")).PerformClick();
             }));
+            Closed(form);
         }
 
         /// <summary>Walks the folder dialog's tree from My Computer down to the folder and presses OK.</summary>
@@ -240,6 +269,7 @@ namespace EMLConverterWizard.Tests
                 tree.SelectedNode = node;
                 ((Button)Get(dialog, typeof(FolderBrowserDialog), "okButton")).PerformClick();
             }));
+            Closed(form);
         }
     }
 }
