@@ -82,10 +82,7 @@ namespace EMLConverterWizard.Tests
                 Directory.CreateDirectory(Path.Combine(input, "empty"));
                 File.WriteAllText(Path.Combine(input, "notes.txt"), "not a PDF");
 
-                wizard.Press("buttonNext");
-                wizard.Press("buttonBrowseFolder");
-                Wizard.PickFolder(input);
-                Wizard.Wait(() => wizard.Text("textBoxInputFile") == input ? "" : null);
+                wizard.ChooseFolder(input);
                 wizard.Press("buttonNext");
                 TreeNodeCollection tree = wizard.LoadedTree();
                 wizard.Call(() =>
@@ -124,10 +121,7 @@ namespace EMLConverterWizard.Tests
                 string input = Path.Combine(wizard.Dir, "in");
                 for (int i = 0; i < 300; i++)
                     Touch(Path.Combine(input, "f" + i, "x.pdf"));
-                wizard.Press("buttonNext");
-                wizard.Press("buttonBrowseFolder");
-                Wizard.PickFolder(input);
-                Wizard.Wait(() => wizard.Text("textBoxInputFile") == input ? "" : null);
+                wizard.ChooseFolder(input);
 
                 wizard.Press("buttonNext");
                 wizard.Press("buttonCancelLoading");
@@ -149,10 +143,7 @@ namespace EMLConverterWizard.Tests
                 string b = Touch(Path.Combine(input, "sub", "b.pdf"));
                 string c = Touch(Path.Combine(input, "sub", "deeper", "c.pdf"));
                 Touch(Path.Combine(input, "other", "d.pdf"));
-                wizard.Press("buttonNext");
-                wizard.Press("buttonBrowseFolder");
-                Wizard.PickFolder(input);
-                Wizard.Wait(() => wizard.Text("textBoxInputFile") == input ? "" : null);
+                wizard.ChooseFolder(input);
                 wizard.Press("buttonNext");
                 TreeNodeCollection tree = wizard.LoadedTree();
                 TreeNode folder = wizard.Call(() => Node(Node(tree, Environment.MachineName).Nodes, input));
@@ -183,10 +174,7 @@ namespace EMLConverterWizard.Tests
                 string input = Path.Combine(wizard.Dir, "in");
                 Touch(Path.Combine(input, "a.pdf"));
                 string helper = Wizard.Strings("ConversionResultTextFile");
-                wizard.Press("buttonNext");
-                wizard.Press("buttonBrowseFolder");
-                Wizard.PickFolder(input);
-                Wizard.Wait(() => wizard.Text("textBoxInputFile") == input ? "" : null);
+                wizard.ChooseFolder(input);
                 wizard.Press("buttonNext");
                 TreeNodeCollection tree = wizard.LoadedTree();
                 TreeNode folder = wizard.Call(() => tree[0].Nodes[0]);

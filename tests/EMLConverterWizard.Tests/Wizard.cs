@@ -132,16 +132,22 @@ namespace EMLConverterWizard.Tests
             return Call(() => Field<TreeView>("treeViewBookmarks").Nodes);
         }
 
+        /// <summary>Leads the wizard from step 1 to step 2 and picks the input folder in the folder dialog.</summary>
+        public void ChooseFolder(string input)
+        {
+            Press("buttonNext");
+            Press("buttonBrowseFolder");
+            PickFolder(input);
+            Wait(() => Text("textBoxInputFile") == input ? "" : null);
+        }
+
         /// <summary>
         /// Leads the wizard from step 1 through the folder dialog and the tree to step 4, with
         /// the given folder nodes (by path) ticked.
         /// </summary>
         public void ToStepFour(string input, params string[] tick)
         {
-            Press("buttonNext");
-            Press("buttonBrowseFolder");
-            PickFolder(input);
-            Wait(() => Text("textBoxInputFile") == input ? "" : null);
+            ChooseFolder(input);
             Press("buttonNext");
             LoadedTree();
             Call(() => Tick(Field<TreeView>("treeViewBookmarks").Nodes, tick));
