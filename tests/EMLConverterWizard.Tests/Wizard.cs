@@ -21,7 +21,6 @@ namespace EMLConverterWizard.Tests
     sealed class Wizard : IDisposable
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-        static readonly HashSet<Form> answered = new HashSet<Form>();
 
         /// <summary>
         /// One UI thread starts every window in turn: Mono's WinForms posts background work's
@@ -214,8 +213,7 @@ namespace EMLConverterWizard.Tests
         public static string Answer(string button)
         {
             Form box = Wait(() => OpenForms().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"
-                && f.IsHandleCreated && f.Visible && !answered.Contains(f)));
-            answered.Add(box);
+                && f.IsHandleCreated && f.Visible));
             var buttons = (Button[])Get(box, box.GetType(), "buttons");
             box.BeginInvoke(new Action(() => buttons.First(b => b != null && b.Text.Replace("&", "") == button).PerformClick()));
             Closed(box);
