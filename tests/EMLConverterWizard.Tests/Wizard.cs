@@ -67,7 +67,8 @@ namespace EMLConverterWizard.Tests
                 if (startFailure != null) throw new InvalidOperationException("the program did not start", startFailure);
                 return OpenForms().OfType<MainWindow>().FirstOrDefault(w => w.IsHandleCreated && w.Visible);
             });
-            Call(() => { });
+            // The window is ready once its Load has run, which gives it its title.
+            Wait(() => Call(() => Window.Text) != "" ? "" : null);
             current = this;
         }
 
