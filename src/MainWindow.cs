@@ -1186,11 +1186,14 @@ namespace EMLConverterWizard
         }
 
         /// <summary>
-        /// The old nodes are cleared and the cancel flag is reset before the background load
-        /// starts. RunWorkerAsync throws if the worker is still busy.
+        /// A load still running, as after going back during one, is stopped and waited for. The
+        /// old nodes are then cleared and the cancel flag is reset before the background load
+        /// starts.
         /// </summary>
         private void ReloadSourceTree()
         {
+            loadCancelled = true;
+            while (backgroundWorkerLoad.IsBusy) Application.DoEvents();
             loadCancelled = false;
 
             if (rootNode != null) rootNode.Nodes.Clear();

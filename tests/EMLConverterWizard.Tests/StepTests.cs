@@ -122,8 +122,12 @@ namespace EMLConverterWizard.Tests
                 for (int i = 0; i < 300; i++)
                     Touch(Path.Combine(input, "f" + i, "x.pdf"));
                 wizard.ChooseFolder(input);
+                wizard.Press("buttonNext");
+                wizard.Press("buttonBack");
+                Wizard.Answer("Yes");
 
                 wizard.Press("buttonNext");
+                Wizard.Wait(() => wizard.Visible("buttonCancelLoading") ? "" : null);
                 wizard.Press("buttonCancelLoading");
                 Assert.Equal(Wizard.Strings("SearchSubFolder"), Wizard.Answer("Yes"));
                 TreeNodeCollection tree = wizard.LoadedTree();
