@@ -133,7 +133,8 @@ namespace EMLConverterWizard
                                         // The name tree array alternates a name string and its
                                         // file-spec dictionary, so each loop pass consumes two
                                         // entries: i2 and i2+1.
-                                        PdfArray arr = EmbeddedFilesc.GetAsArray(PdfName.Names);
+                                        PdfArray arr = new PdfArray();
+                                        AddNameTreeEntries(EmbeddedFilesc, arr);
 
                                         int i2 = 0;
                                         // In trial mode, the check runs before each attachment, so
@@ -175,9 +176,9 @@ namespace EMLConverterWizard
                                         dictMainIndexes_PartsData.Clear();
                                         _asciiParserSFsPathHolder.Clear();
 
-                                        try
+                                        for (int j = 0; j < extractedFiles.Length; j++)
                                         {
-                                            for (int j = 0; j < extractedFiles.Length; j++)
+                                            try
                                             {
                                                 string strCurrNQLevel = string.Empty;
                                                 // Restored each pass, because the previous pass set
@@ -203,11 +204,10 @@ namespace EMLConverterWizard
                                                         strCurrNQLevel = folderPath.Substring(index + 1);
                                                     }
 
-                                                    // Replace removes every lowercase ".pdf" in the
-                                                    // name, not only the extension. "A.pdf" becomes "A",
-                                                    // but "A.PDF" stays unchanged.
-                                                    string strCurrFolderName = folderName.Replace(".pdf", "");
-                                                    string strCurrFileName = folderName.Replace(".pdf", "");
+                                                    // Only the extension goes, in any case: "A.pdf" and
+                                                    // "A.PDF" both become "A".
+                                                    string strCurrFolderName = Path.GetFileNameWithoutExtension(folderName);
+                                                    string strCurrFileName = Path.GetFileNameWithoutExtension(folderName);
 
                                                     PdfReader extractedFileReader = new PdfReader(strTreePath);
                                                     Document outputDocument = new Document();
@@ -482,11 +482,11 @@ namespace EMLConverterWizard
                                                     extractedFileReader.Close();
                                                 }
                                             }
-                                            folderPath = path;
+                                            catch (Exception)
+                                            {
+                                            }
                                         }
-                                        catch (Exception)
-                                        {
-                                        }
+                                        folderPath = path;
                                     }
                                     else
                                     {
@@ -926,7 +926,21 @@ namespace EMLConverterWizard
             catch { }
         }
 
-
+        /// <summary>
+        /// Appends a name tree's name and value pairs to arr in the tree's order, from the node's
+        /// own Names array and from each of its Kids in turn.
+        /// </summary>
+        private static void AddNameTreeEntries(PdfDictionary node, PdfArray arr)
+        {
+            PdfArray names = node.GetAsArray(PdfName.Names);
+            if (names != null)
+                for (int i = 0; i < names.Size; i++)
+                    arr.Add(names[i]);
+            PdfArray kids = node.GetAsArray(PdfName.Kids);
+            if (kids != null)
+                for (int i = 0; i < kids.Size; i++)
+                    AddNameTreeEntries(kids.GetAsDict(i), arr);
+        }
 
 
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -39,10 +40,15 @@ namespace EMLConverterWizard.Tests
             return Path.Combine(output, "in");
         }
 
-        static byte[] CaseFile(byte[] a)
+        /// <summary>
+        /// A portfolio with A in its folder "Sub", and at its top B, a broken Bad.pdf (listed
+        /// before Sub's files) and, if named, one more one-page attachment.
+        /// </summary>
+        static byte[] CaseFile(byte[] a, string more = null)
         {
-            return Pdfs.Portfolio(Pdfs.Folder(1, "", Pdfs.Folder(12, "Sub", null, Pdfs.Folder(13, "Other"))),
-                new Dictionary<string, byte[]> { { "<12>A.pdf", a }, { "B.pdf", Pdfs.Document(2) } });
+            var files = new Dictionary<string, byte[]> { { "<12>A.pdf", a }, { "B.pdf", Pdfs.Document(2) }, { "Bad.pdf", Encoding.ASCII.GetBytes("not a PDF") } };
+            if (more != null) files.Add(more, Pdfs.Document(1, new Mark("c", 1)));
+            return Pdfs.Portfolio(Pdfs.Folder(1, "", Pdfs.Folder(12, "Sub", null, Pdfs.Folder(13, "Other"))), files);
         }
 
         static readonly byte[] ThreePages = Pdfs.Document(3, new Mark("intro", 1, new Mark("scope", 2)), new Mark("body", 3));
@@ -117,7 +123,7 @@ namespace EMLConverterWizard.Tests
         {
             using (var wizard = new Wizard())
             {
-                string out_ = RunAll(wizard, new Dictionary<string, byte[]> { { "Case.pdf", CaseFile(ThreePages) } }, split: true);
+                string out_ = RunAll(wizard, new Dictionary<string, byte[]> { { "Case.pdf", CaseFile(ThreePages, "C.PDF") } }, split: true);
                 string pages = Path.Combine(out_, "Case.pdf", "Sub", "A");
                 Assert.Equal(new[] { 1, 1, 1 }, new[] { 1, 2, 3 }.Select(p => Pdfs.PageCount(Path.Combine(pages, p + ".pdf"))));
                 string[] csv = File.ReadAllLines(Path.Combine(out_, "Case.pdf", "Case.csv"));
@@ -125,6 +131,7 @@ namespace EMLConverterWizard.Tests
                 Assert.Contains("\"Case.pdf\",\"1.pdf\",\"" + pages + "\",\"Sub\",\"A\",\"Intro\"", csv);
                 Assert.Contains("\"Case.pdf\",\"2.pdf\",\"" + pages + "\",\"Sub\",\"A\",\"Intro\",\"Scope\",", csv);
                 Assert.Contains("\"Case.pdf\",\"3.pdf\",\"" + pages + "\",\"Sub\",\"A\",\"Body\"", csv);
+                Assert.Equal(1, Pdfs.PageCount(Path.Combine(out_, "Case.pdf", "C", "1.pdf")));
             }
         }
 
@@ -183,8 +190,11 @@ namespace EMLConverterWizard.Tests
                 {
                     { "Case.pdf", Pdfs.Portfolio(Pdfs.Folder(1, ""), attachments) },
                     { "Doc.pdf", Pdfs.Document(7, marks) },
+                    // Past 64 attachments the writer splits the name tree into kids.
+                    { "Big.pdf", Pdfs.Portfolio(Pdfs.Folder(1, ""), Enumerable.Range(1, 65).ToDictionary(i => "B" + i + ".pdf", i => Pdfs.Document(1))) },
                 });
                 Assert.Equal(5, Directory.GetFiles(Path.Combine(out_, "Case.pdf")).Length);
+                Assert.Equal(5, Directory.GetFiles(Path.Combine(out_, "Big.pdf")).Length);
                 string[] parts = Directory.GetFiles(Path.Combine(out_, "Doc.pdf"));
                 Assert.Equal(5, parts.Length);
                 string watermark = wizard.Text("txtWatermark");
