@@ -388,12 +388,12 @@ namespace EMLConverterWizard
                     if (chkExtractParts.Checked || chkSplitPages.Checked)
                     {
                         // Prefix modes copy a single-page file named "<page>.pdf" from
-                        // pagesFolder. If that file does not exist, nothing is written. File.Copy
-                        // throws if outFile already exists.
+                        // pagesFolder. If that file does not exist, nothing is written. A file of
+                        // the same name holds the same page, so it is overwritten.
                         var pageFile = pagesFolder + Path.DirectorySeparatorChar + pageno.ToString() + ".pdf";
                         if (File.Exists(pageFile))
                         {
-                            File.Copy(pageFile, outFile);
+                            File.Copy(pageFile, outFile, true);
                         }
                     }
                     else

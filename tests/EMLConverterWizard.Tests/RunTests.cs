@@ -164,6 +164,13 @@ namespace EMLConverterWizard.Tests
                 Assert.Equal(1, Pdfs.PageCount(Path.Combine(folder, "Intro_1.pdf")));
                 Assert.Equal(2, Pdfs.PageCount(Path.Combine(folder, "Body_2.pdf")));
             }
+            using (var wizard = new Wizard())
+            {
+                byte[] doc = Pdfs.Document(2, new Mark("intro", 1), new Mark("intro", 1, new Mark("scope", 2)));
+                string folder = Path.Combine(RunAll(wizard, new Dictionary<string, byte[]> { { "Doc.pdf", doc } }, parts: true), "Doc.pdf");
+                Assert.Equal(new[] { "Intro_1.pdf", "Intro_Scope_2.pdf" }, Directory.GetFileSystemEntries(folder).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.Equal(1, Pdfs.PageCount(Path.Combine(folder, "Intro_1.pdf")));
+            }
         }
 
         [Fact]
