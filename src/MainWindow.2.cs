@@ -100,7 +100,7 @@ namespace EMLConverterWizard
                     if (e.Node.Nodes[0].Text == "..." && e.Node.Nodes[0].Tag == null)
                     {
                         e.Node.Nodes.Clear();
-                        string[] folders = Directory.GetDirectories(e.Node.Tag.ToString());
+                        string[] folders = Directory.GetDirectories(dirCurrent.FullName);
                         foreach (string folder in folders)
                         {
                             DirectoryInfo dirCurrent2 = new DirectoryInfo(folder);
