@@ -578,10 +578,9 @@ namespace EMLConverterWizard
                             var f1 = fentry.Substring(idx + 1);
                             f1 = f1.Replace(".pdf", "");
 
-                            // A non-numeric suffix throws here. The inner catch skips only that
-                            // entry.
-                            int i2 = Convert.ToInt16(f1);
-                            if (i2 == sp+1)
+                            // A non-numeric suffix matches no page, and the pass goes on.
+                            short i2;
+                            if (short.TryParse(f1, out i2) && i2 == sp+1)
                             {
                                 isNumberedInOS = true;
                             }

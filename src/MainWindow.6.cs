@@ -520,7 +520,7 @@ namespace EMLConverterWizard
                                 {
                                     string strMboxExtn = strFolder.Substring(strFolder.Length - 5, 5);
                                     if (strMboxExtn == Strings.DotMbox)
-                                        strFolder = strFolder.Replace(Strings.DotMbox, "");
+                                        strFolder = strFolder.Remove(strFolder.Length - 5);
                                 }
 
 								string strNodeName = strFolder;

@@ -1121,13 +1121,13 @@ namespace EMLConverterWizard
                     {
                         // The worker is paused while the confirmation dialog is open and resumed
                         // whatever the answer is. The worker is expected to read userCanceled.
-                        if (processingThread != null) processingThread.Suspend();
+                        if (processingThread != null && processingThread.IsAlive) processingThread.Suspend();
                         string s = "Are you sure you want to start again?";
                         MessageBoxButtons buttons = MessageBoxButtons.YesNo;
                         DialogResult confirmationResult = MessageBox.Show(s, strMessageCaption, buttons, MessageBoxIcon.Question);
                         if (confirmationResult == DialogResult.Yes) userCanceled = true;
                         else userCanceled = false;
-                        if (processingThread != null) processingThread.Resume();
+                        if (processingThread != null && processingThread.IsAlive) processingThread.Resume();
                         return;
                     }
                     else
