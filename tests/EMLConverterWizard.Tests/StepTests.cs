@@ -122,6 +122,7 @@ namespace EMLConverterWizard.Tests
                 for (int i = 0; i < 300; i++)
                     Touch(Path.Combine(input, "f" + i, "x.pdf"));
                 wizard.ChooseFolder(input);
+                // Going back during the first load and on again starts the next load on an empty tree.
                 wizard.Press("buttonNext");
                 wizard.Press("buttonBack");
                 Wizard.Answer("Yes");
