@@ -119,7 +119,7 @@ namespace EMLConverterWizard
             this.buttonBrowseInput.Name = "buttonBrowseInput";
             this.buttonBrowseInput.Size = new System.Drawing.Size(80, 24);
             this.buttonBrowseInput.Text = "&Files...";
-            this.buttonBrowseInput.Click += new System.EventHandler(this.BrowseForMailbox);
+            this.buttonBrowseInput.Click += new System.EventHandler(this.BrowseForPdfFiles);
             //
             // buttonBrowseFolder
             //
@@ -317,7 +317,7 @@ namespace EMLConverterWizard
             this.linkLabelProduct.Location = new System.Drawing.Point(16, 84);
             this.linkLabelProduct.Name = "linkLabelProduct";
             this.linkLabelProduct.Text = "Product page";
-            this.linkLabelProduct.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.linkLabelProduct.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelProduct_LinkClicked);
             //
             // linkLabelDonate
             //
@@ -368,7 +368,7 @@ namespace EMLConverterWizard
             this.buttonBack.Name = "buttonBack";
             this.buttonBack.Size = new System.Drawing.Size(90, 26);
             this.buttonBack.Text = "< &Back";
-            this.buttonBack.Click += new System.EventHandler(this.button3_Click);
+            this.buttonBack.Click += new System.EventHandler(this.buttonBack_Click);
             //
             // buttonNext
             //
@@ -376,7 +376,7 @@ namespace EMLConverterWizard
             this.buttonNext.Name = "buttonNext";
             this.buttonNext.Size = new System.Drawing.Size(90, 26);
             this.buttonNext.Text = "&Next >";
-            this.buttonNext.Click += new System.EventHandler(this.button2_Click);
+            this.buttonNext.Click += new System.EventHandler(this.buttonNext_Click);
             //
             // openFileDialogInput
             //

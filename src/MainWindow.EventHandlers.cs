@@ -558,49 +558,50 @@ namespace EMLConverterWizard
 
 
         /// <summary>
-        /// Walks the outline depth first and creates one folder per bookmark, nested the same way.
+        /// Walks the portfolio's folder tree depth first and creates one folder per portfolio folder,
+        /// nested the same way.
         /// Any exception ends the walk from this node on, so siblings and children not yet reached
         /// are skipped.
         /// </summary>
-        void CreateOutlineFolders(PdfDictionary root, string parentLocation)
+        void CreatePortfolioFolders(PdfDictionary root, string parentLocation)
         {
             try
             {
                 PdfString title = root.GetAsString(PdfName.Name);
-                String trackTitle = parentLocation;
+                String folderPath = parentLocation;
                 // An empty title adds no path segment, so its children are created directly in
                 // parentLocation.
                 if (title.Length > 0)
                 {
-                    trackTitle = parentLocation + Path.DirectorySeparatorChar + title;
+                    folderPath = parentLocation + Path.DirectorySeparatorChar + title;
                 }
-                // A bookmark title that leads outside the parent, such as "..", skips that
-                // bookmark and all its children. Its later siblings are still processed under the
+                // A folder name that leads outside the parent, such as "..", skips that
+                // folder and all its children. Its later siblings are still processed under the
                 // same parent.
-                if (!IsWithinFolder(parentLocation, trackTitle))
+                if (!IsWithinFolder(parentLocation, folderPath))
                 {
                     PdfDictionary sibling = root.GetAsDict(PdfName.Next);
                     if (sibling != null)
-                        CreateOutlineFolders(sibling, parentLocation);
+                        CreatePortfolioFolders(sibling, parentLocation);
                     return;
                 }
-                if (!Directory.Exists(trackTitle))
-                    Directory.CreateDirectory(trackTitle);
-                PdfNumber trackNumber = root.GetAsNumber(PdfName.Id);
-                // Each object number is added right after the folder path of the same bookmark, so
-                // matching indexes pair a folder with its bookmark.
-                folderPaths.Add(trackTitle);
-                objectNumbers.Add(trackNumber.IntValue);
+                if (!Directory.Exists(folderPath))
+                    Directory.CreateDirectory(folderPath);
+                PdfNumber folderId = root.GetAsNumber(PdfName.Id);
+                // Each folder id is added right after the path of the same folder, so matching
+                // indexes pair a path with its id.
+                folderPaths.Add(folderPath);
+                objectNumbers.Add(folderId.IntValue);
 
                 // The next sibling is followed before the children. Entries therefore appear as
                 // this node, then later siblings and their subtrees, then this node's own
                 // children.
                 PdfDictionary next = root.GetAsDict(PdfName.Next);
                 if (next != null)
-                    CreateOutlineFolders(next, parentLocation);
+                    CreatePortfolioFolders(next, parentLocation);
                 PdfDictionary child = root.GetAsDict(firstChildName);
                 if (child != null)
-                    CreateOutlineFolders(child, trackTitle);
+                    CreatePortfolioFolders(child, folderPath);
             }
             catch
             {

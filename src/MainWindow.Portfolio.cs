@@ -113,7 +113,7 @@ namespace EMLConverterWizard
                                             if (collectCol != null)
                                             {
                                                 collection = collectCol.GetAsDict(_collectionOrderName);
-                                                CreateOutlineFolders(collection, strThisFolderPath);
+                                                CreatePortfolioFolders(collection, strThisFolderPath);
                                             }
                                         }
                                         catch

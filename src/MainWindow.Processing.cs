@@ -8,7 +8,7 @@ namespace EMLConverterWizard
 {
     public partial class MainWindow : System.Windows.Forms.Form
     {        
-		public delegate void Add(TreeNode treeNodes, String strSource, int iImage, int yImage);
+		public delegate void AddTreeNodeCallback(TreeNode treeNodes, String strSource, int iImage, int yImage);
 		public delegate void _FillTree();
         private delegate void ProgressCallback(int Total);        
         private delegate void ResetCallback();
@@ -306,7 +306,7 @@ namespace EMLConverterWizard
 			System.Diagnostics.Process oprocess = System.Diagnostics.Process.Start(new ProcessStartInfo(Strings.ContactLink));			
         }
 
-        private void BrowseForMailbox(object sender, System.EventArgs e)
+        private void BrowseForPdfFiles(object sender, System.EventArgs e)
         {
             try
             {
@@ -340,11 +340,11 @@ namespace EMLConverterWizard
         }
         
 		/// <summary>
-		/// Runs on the UI thread through the Add delegate. Callers on the worker read temporaryTreeNode
+		/// Runs on the UI thread through the AddTreeNodeCallback delegate. Callers on the worker read temporaryTreeNode
 		/// right after Invoke returns, and because Invoke waits for this method, that field holds
 		/// the node just added.
 		/// </summary>
-		public void Add1(TreeNode treeNodes, String strSource, int iImage, int yImage)
+		public void AddTreeNode(TreeNode treeNodes, String strSource, int iImage, int yImage)
         {
             labelLoading.Text = strSource + " " + Strings.Launched;
             if (treeViewBookmarks.Nodes.Count == 0)
@@ -389,7 +389,7 @@ namespace EMLConverterWizard
                         }
                         
                         string strFolder = strMboxFileName;                        
-						treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strFolder,23,23});
+						treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strFolder,23,23});
 						TreeNode oFileNode = temporaryTreeNode;
 						oFileNode.Tag = strdir;
                     }
@@ -435,7 +435,7 @@ namespace EMLConverterWizard
                             }
                             if (bValue == true)
                             {
-								treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strDirectory,2,2});
+								treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strDirectory,2,2});
 								TreeNode oFolderNode = temporaryTreeNode;
 								// The trailing backslash in the Tag marks a folder node; file
 								// nodes carry the bare file path.
@@ -469,13 +469,13 @@ namespace EMLConverterWizard
                 string strDirectory;
                 if (!isDefaultSource)
                 {
-					// Add1 ignores the null parent only while the tree is empty, so the tree must
+					// AddTreeNode ignores the null parent only while the tree is empty, so the tree must
 					// have no nodes when FillTree starts.
-					treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
+					treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
 					oParentNode = temporaryTreeNode;
 					strDirectory = string.Empty;                    
                     strDirectory = strSourceDirectory;
-					treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strDirectory,2,2});
+					treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strDirectory,2,2});
 					oParentNode = temporaryTreeNode;
 					oParentNode.Tag = strSourceDirectory;
                     PopulateTreeFromFolder(textBoxInputFile.Text, oParentNode);
@@ -497,9 +497,9 @@ namespace EMLConverterWizard
                             // that node's Tag keeps no trailing backslash.
                             strSourceDirectory = arrFileNames[0].Substring(0, nIndex);
 
-							treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
+							treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
 							oParentNode = temporaryTreeNode;
-							treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strSourceDirectory,2,2});
+							treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strSourceDirectory,2,2});
 							oParentNode = temporaryTreeNode;
 							oParentNode.Tag = strSourceDirectory;
 
@@ -524,7 +524,7 @@ namespace EMLConverterWizard
                                 }
 
 								string strNodeName = strFolder;
-								treeViewBookmarks.Invoke(new Add(Add1),new object[]{oParentNode,strNodeName,23,23});
+								treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strNodeName,23,23});
 								TreeNode oFileNode = temporaryTreeNode;
 								oFileNode.Tag = strDirectory;
 							}

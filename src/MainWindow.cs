@@ -666,7 +666,7 @@ namespace EMLConverterWizard
         #region CurrentTab
 
         /// <summary>
-        /// The wizard step, from 1 to 4. The UI never goes past 4, because button2_Click handles
+        /// The wizard step, from 1 to 4. The UI never goes past 4, because buttonNext_Click handles
         /// every "next" press from step 4 without incrementing.
         /// </summary>
         private int CurrentTab = 1;
@@ -836,7 +836,7 @@ namespace EMLConverterWizard
         #endregion
 
         /// <summary>
-        /// Builds the designer controls first, because _setCurrentTab reads them to lay out the
+        /// Builds the designer controls first, because SetCurrentTab reads them to lay out the
         /// first step.
         /// </summary>
         public MainWindow()
@@ -849,7 +849,7 @@ namespace EMLConverterWizard
             // Clears the intro text box before step 1 is shown.
             richTextBoxIntro.Rtf = "";
             // CurrentTab starts at 1, so the wizard always opens on step 1.
-            _setCurrentTab(CurrentTab);
+            SetCurrentTab(CurrentTab);
         }
 
         /// <summary>
@@ -986,7 +986,7 @@ namespace EMLConverterWizard
         /// Shows and hides the controls for the given step. The caller must have set CurrentTab
         /// already; this method does not change it.
         /// </summary>
-        private void _setCurrentTab(int CurrentTab)
+        private void SetCurrentTab(int CurrentTab)
         {
             try
             {
@@ -994,7 +994,7 @@ namespace EMLConverterWizard
                 // re-posted through Invoke and runs synchronously there.
                 if (tabControlWizard.InvokeRequired)
                 {
-                    MethodInvoker inv1 = delegate { _setCurrentTab(CurrentTab); };
+                    MethodInvoker inv1 = delegate { SetCurrentTab(CurrentTab); };
                     this.Invoke(inv1);
                 }
                 else
@@ -1070,7 +1070,7 @@ namespace EMLConverterWizard
         /// The Next button. It checks the step about to be entered, that is CurrentTab + 1, before
         /// it increments.
         /// </summary>
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonNext_Click(object sender, EventArgs e)
         {
             // Leaving step 2 requires a file path; without one the wizard stays on step 2.
             if (CurrentTab + 1 == 3 && textBoxInputFile.Text.Length == 0)
@@ -1177,7 +1177,7 @@ namespace EMLConverterWizard
                 return;
             }
             CurrentTab++;
-            this._setCurrentTab(CurrentTab);
+            this.SetCurrentTab(CurrentTab);
             // Entering step 3 reloads the bookmark tree.
             if (CurrentTab == 3)
             {
@@ -1207,7 +1207,7 @@ namespace EMLConverterWizard
         /// The Back button, with confirmation. Step 1 hides this button, so CurrentTab does not
         /// drop below 1 through this path.
         /// </summary>
-        private void button3_Click(object sender, EventArgs e)
+        private void buttonBack_Click(object sender, EventArgs e)
         {
             String s = "Are you sure you want to cancel?";
             MessageBoxButtons buttons = MessageBoxButtons.YesNo;
@@ -1215,11 +1215,11 @@ namespace EMLConverterWizard
             if (confirmationResult == DialogResult.Yes)
             {
                 CurrentTab--;
-                this._setCurrentTab(CurrentTab);
+                this.SetCurrentTab(CurrentTab);
             }
         }
 
-        private void linkLabel1_LinkClicked(object sender, EventArgs e)
+        private void linkLabelProduct_LinkClicked(object sender, EventArgs e)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.ixdeto.example/convert-eml-to-pdf"));
         }

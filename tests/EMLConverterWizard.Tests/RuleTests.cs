@@ -17,7 +17,7 @@ namespace EMLConverterWizard.Tests
                 Directory.CreateDirectory(parent);
                 PdfDictionary root = Pdfs.Folder(1, "", Pdfs.Folder(2, "..", Pdfs.Folder(4, "Deep"), Pdfs.Folder(3, "Ok")));
 
-                wizard.Invoke("CreateOutlineFolders", root, parent);
+                wizard.Invoke("CreatePortfolioFolders", root, parent);
 
                 Assert.Equal(new[] { parent, Path.Combine(parent, "Ok") }, wizard.Field<List<string>>("folderPaths"));
                 Assert.Equal(new[] { 1, 3 }, wizard.Field<List<int>>("objectNumbers"));
