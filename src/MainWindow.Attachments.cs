@@ -22,7 +22,7 @@ namespace EMLConverterWizard
 
 				string dir="";
                 string fs = pdfString.ToUnicodeString();
-                // A name like "<12>" gives key "12", matched in objectNumbers to take the folder
+                // A name like "<12>" gives key "12", matched in folderIds to take the folder
                 // at the same index in folderPaths. A non-numeric key throws.
                 if (fs.StartsWith("<"))
                 {
@@ -31,9 +31,9 @@ namespace EMLConverterWizard
                     {
                         string key = fs.Substring(1, iEnd - 1);
                         int iKey = Convert.ToInt32(key);
-                        for (int i = 0; i < objectNumbers.Count; i++)
+                        for (int i = 0; i < folderIds.Count; i++)
                         {
-                            if (iKey == objectNumbers[i])
+                            if (iKey == folderIds[i])
                             {
                                 dir = folderPaths[i];
                                 break;

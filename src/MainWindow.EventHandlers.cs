@@ -591,7 +591,7 @@ namespace EMLConverterWizard
                 // Each folder id is added right after the path of the same folder, so matching
                 // indexes pair a path with its id.
                 folderPaths.Add(folderPath);
-                objectNumbers.Add(folderId.IntValue);
+                folderIds.Add(folderId.IntValue);
 
                 // The next sibling is followed before the children. Entries therefore appear as
                 // this node, then later siblings and their subtrees, then this node's own

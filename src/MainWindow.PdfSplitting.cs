@@ -588,7 +588,7 @@ namespace EMLConverterWizard
                         
                         if (isNumberedInOS)
                         {
-                            if (dictMainIndexes_PartsData.Contains(sp + 1))
+                            if (pagesInParts.Contains(sp + 1))
                             {
                                 isNumberedInOS = false;
                             }
@@ -605,7 +605,7 @@ namespace EMLConverterWizard
 
                         if (f == fileEntriescl.Length - 1)
                         {
-                            if (dictMainIndexes_PartsData.Contains(sp + 1))
+                            if (pagesInParts.Contains(sp + 1))
                             {
                                 isNumberedInOS = false;
                                 break;

@@ -95,7 +95,7 @@ namespace EMLConverterWizard
                                     {
                                         // The part tables are per portfolio, so they are emptied
                                         // before each portfolio is read.
-                                        objectNumbers.Clear();
+                                        folderIds.Clear();
                                         folderPaths.Clear();
 
                                         PdfReader pdfReader = new PdfReader(strTreePath);
@@ -112,7 +112,7 @@ namespace EMLConverterWizard
                                             PdfDictionary collectCol = (PdfDictionary)dict.GetAsDict(PdfName.Collection);
                                             if (collectCol != null)
                                             {
-                                                collection = collectCol.GetAsDict(_collectionOrderName);
+                                                collection = collectCol.GetAsDict(collectionFoldersName);
                                                 CreatePortfolioFolders(collection, strThisFolderPath);
                                             }
                                         }
@@ -172,15 +172,15 @@ namespace EMLConverterWizard
                                         // attachments of this portfolio.
                                         processedFiles = 0;
 
-                                        dictAttachmentParts.Clear();
-                                        dictMainIndexes_PartsData.Clear();
-                                        _asciiParserSFsPathHolder.Clear();
+                                        attachmentParts.Clear();
+                                        pagesInParts.Clear();
+                                        writtenPartFiles.Clear();
 
                                         for (int j = 0; j < extractedFiles.Length; j++)
                                         {
                                             try
                                             {
-                                                string strCurrNQLevel = string.Empty;
+                                                string strCurrLevel = string.Empty;
                                                 // Restored each pass, because the previous pass set
                                                 // folderPath to that file's own folder.
                                                 folderPath = path;
@@ -194,14 +194,14 @@ namespace EMLConverterWizard
                                                         folderName = strTreePath.Substring(index + 1);
                                                         folderPath = strTreePath.Substring(0, index);
                                                     }
-                                                    // strCurrNQLevel is the name of the folder holding
+                                                    // strCurrLevel is the name of the folder holding
                                                     // the extracted file. For
                                                     // "<root>\Case.pdf\Sub\A.pdf", folderPath becomes
                                                     // "<root>\Case.pdf\Sub" and the level is "Sub".
                                                     index = folderPath.LastIndexOf(Path.DirectorySeparatorChar);
                                                     if (index != -1)
                                                     {
-                                                        strCurrNQLevel = folderPath.Substring(index + 1);
+                                                        strCurrLevel = folderPath.Substring(index + 1);
                                                     }
 
                                                     // Only the extension goes, in any case: "A.pdf" and
@@ -301,7 +301,7 @@ namespace EMLConverterWizard
                                                                             strDQ + currentFolderName + strDQ + strComma +
                                                                             strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
                                                                             strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
-                                                                            strDQ + strCurrNQLevel + strDQ + strComma +
+                                                                            strDQ + strCurrLevel + strDQ + strComma +
                                                                             strDQ + strCurrFileName + strDQ + strComma
                                                                             ;
 
@@ -320,7 +320,7 @@ namespace EMLConverterWizard
                                                                         {
                                                                             if (userCanceled) { break; }
 
-                                                                            if (key.Equals(BooMarkKeyTitle))
+                                                                            if (key.Equals(BookmarkKeyTitle))
                                                                             {
                                                                                 strBookMarkTitle = Convert.ToString(dList[key]);
 
@@ -332,11 +332,11 @@ namespace EMLConverterWizard
                                                                                 // on machines with different cultures.
                                                                                 strBookMarkTitle = txtInfo.ToTitleCase(strBookMarkTitle);
                                                                             }
-                                                                            if (key.Equals(BooMarkKeyKids))
+                                                                            if (key.Equals(BookmarkKeyKids))
                                                                             {
                                                                                 kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                                             }
-                                                                            if (key.Equals(BooMarkKeyStartPage))
+                                                                            if (key.Equals(BookmarkKeyStartPage))
                                                                             {
                                                                                 // The page entry is read as text, and its first
                                                                                 // space-separated token is taken as the page number.
@@ -375,7 +375,7 @@ namespace EMLConverterWizard
                                                                                             strDQ + currentFolderName + strDQ + strComma +
                                                                                             strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
                                                                                             strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
-                                                                                            strDQ + strCurrNQLevel + strDQ + strComma +
+                                                                                            strDQ + strCurrLevel + strDQ + strComma +
                                                                                             strDQ + strCurrFileName + strDQ + strComma +
                                                                                             strDQ + strBookMarkTitle + strDQ + strComma;
 
@@ -391,7 +391,7 @@ namespace EMLConverterWizard
                                                                                             strDQ + currentFolderName + strDQ + strComma +
                                                                                             strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
                                                                                             strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
-                                                                                            strDQ + strCurrNQLevel + strDQ + strComma +
+                                                                                            strDQ + strCurrLevel + strDQ + strComma +
                                                                                             strDQ + strCurrFileName + strDQ + strComma +
                                                                                             strDQ + strBookMarkTitle + strDQ + strComma;
                                                                                 // strCSVParseRow and bHeading are passed by ref, so
@@ -410,7 +410,7 @@ namespace EMLConverterWizard
                                                                            strDQ + currentFolderName + strDQ + strComma +
                                                                            strDQ + num_CSVParseRowNum + ".pdf" + strDQ + strComma +
                                                                            strDQ + folderPath + Path.DirectorySeparatorChar + strCurrFolderName + strDQ + strComma +
-                                                                           strDQ + strCurrNQLevel + strDQ + strComma +
+                                                                           strDQ + strCurrLevel + strDQ + strComma +
                                                                            strDQ + strCurrFileName + strDQ + strComma;
 
                                                                         File.AppendAllText(strCSVFilePath, "\r\n");
@@ -443,7 +443,7 @@ namespace EMLConverterWizard
                                                                 {
                                                                     if (userCanceled) { break; }
 
-                                                                    if (key.Equals(BooMarkKeyTitle))
+                                                                    if (key.Equals(BookmarkKeyTitle))
                                                                     {
                                                                         strBookMarkTitle = Convert.ToString(dList[key]);
 
@@ -452,11 +452,11 @@ namespace EMLConverterWizard
                                                                         TextInfo txtInfo = cultInfo.TextInfo;
                                                                         strBookMarkTitle = txtInfo.ToTitleCase(strBookMarkTitle);
                                                                     }
-                                                                    if (key.Equals(BooMarkKeyKids))
+                                                                    if (key.Equals(BookmarkKeyKids))
                                                                     {
                                                                         kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                                     }
-                                                                    if (key.Equals(BooMarkKeyStartPage))
+                                                                    if (key.Equals(BookmarkKeyStartPage))
                                                                     {
                                                                         string strTmp = Convert.ToString(dList[key]);
                                                                         string[] astrTmp = strTmp.Split(' ');
@@ -495,9 +495,9 @@ namespace EMLConverterWizard
                                         // tables start fresh for it.
                                         processedFiles = 0;
 
-                                        dictAttachmentParts.Clear();
-                                        dictMainIndexes_PartsData.Clear();
-                                        _asciiParserSFsPathHolder.Clear();
+                                        attachmentParts.Clear();
+                                        pagesInParts.Clear();
+                                        writtenPartFiles.Clear();
 
                                         try
                                         {
@@ -591,7 +591,7 @@ namespace EMLConverterWizard
                                                                 {
                                                                     if (userCanceled) { break; }
 
-                                                                    if (key.Equals(BooMarkKeyTitle))
+                                                                    if (key.Equals(BookmarkKeyTitle))
                                                                     {
                                                                         strBookMarkTitle = Convert.ToString(dList[key]);
 
@@ -600,11 +600,11 @@ namespace EMLConverterWizard
                                                                         TextInfo txtInfo = cultInfo.TextInfo;
                                                                         strBookMarkTitle = txtInfo.ToTitleCase(strBookMarkTitle);
                                                                     }
-                                                                    if (key.Equals(BooMarkKeyKids))
+                                                                    if (key.Equals(BookmarkKeyKids))
                                                                     {
                                                                         kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                                     }
-                                                                    if (key.Equals(BooMarkKeyStartPage))
+                                                                    if (key.Equals(BookmarkKeyStartPage))
                                                                     {
                                                                         string strTmp = Convert.ToString(dList[key]);
                                                                         string[] astrTmp = strTmp.Split(' ');
@@ -717,7 +717,7 @@ namespace EMLConverterWizard
                                                         {
                                                             if (userCanceled) { break; }
 
-                                                            if (key.Equals(BooMarkKeyTitle))
+                                                            if (key.Equals(BookmarkKeyTitle))
                                                             {
                                                                 strBookMarkTitle = Convert.ToString(dList[key]);
 
@@ -726,11 +726,11 @@ namespace EMLConverterWizard
                                                                 TextInfo txtInfo = cultInfo.TextInfo;
                                                                 strBookMarkTitle = txtInfo.ToTitleCase(strBookMarkTitle);
                                                             }
-                                                            if (key.Equals(BooMarkKeyKids))
+                                                            if (key.Equals(BookmarkKeyKids))
                                                             {
                                                                 kids = (IList<INullValueDictionary<string, object>>)dList[key];
                                                             }
-                                                            if (key.Equals(BooMarkKeyStartPage))
+                                                            if (key.Equals(BookmarkKeyStartPage))
                                                             {
                                                                 string strTmp = Convert.ToString(dList[key]);
                                                                 string[] astrTmp = strTmp.Split(' ');
@@ -833,18 +833,18 @@ namespace EMLConverterWizard
                                                                     // Paths written here are remembered so that the
                                                                     // single-page branch does not write over a file
                                                                     // already produced.
-                                                                    if (!_asciiParserSFsPathHolder.Contains(strNewFilePath))
+                                                                    if (!writtenPartFiles.Contains(strNewFilePath))
                                                                     {
-                                                                        _asciiParserSFsPathHolder.Add(strNewFilePath);
+                                                                        writtenPartFiles.Add(strNewFilePath);
                                                                     }
 
                                                                     // Each page taken into a range is recorded once in
-                                                                    // dictMainIndexes_PartsData.
+                                                                    // pagesInParts.
                                                                     for (int i3 = Convert.ToInt16(str_pageNum); i3 <= nMaxPageCount; i3++)
                                                                     {
-                                                                        if (!dictMainIndexes_PartsData.Contains(i3))
+                                                                        if (!pagesInParts.Contains(i3))
                                                                         {
-                                                                            dictMainIndexes_PartsData.Add(i3);
+                                                                            pagesInParts.Add(i3);
                                                                         }
                                                                     }
                                                                 }
@@ -867,14 +867,14 @@ namespace EMLConverterWizard
 
                                                                     // Skipped if a file of the same name was already
                                                                     // produced by a range above.
-                                                                    if (!_asciiParserSFsPathHolder.Contains(strNewFilePath))
+                                                                    if (!writtenPartFiles.Contains(strNewFilePath))
                                                                     {
                                                                         PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), Convert.ToInt16(str_pageNum), strNewLocation);
                                                                         for (int i3 = Convert.ToInt16(str_pageNum); i3 <= Convert.ToInt16(str_pageNum); i3++)
                                                                         {
-                                                                            if (!dictMainIndexes_PartsData.Contains(i3))
+                                                                            if (!pagesInParts.Contains(i3))
                                                                             {
-                                                                                dictMainIndexes_PartsData.Add(i3);
+                                                                                pagesInParts.Add(i3);
                                                                             }
                                                                         }
                                                                     }

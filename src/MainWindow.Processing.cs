@@ -28,7 +28,7 @@ namespace EMLConverterWizard
                 int intLength = strSourceDirectory.Length;               
                 string strTemp = String.Empty;
                 int intCount = 0;
-                for (int i=0;i<srcMboxFiles.Count;i++)
+                for (int i=0;i<srcPdfFiles.Count;i++)
                 {
                     // Errors for one file are swallowed so the remaining files are still
                     // processed.
@@ -45,19 +45,19 @@ namespace EMLConverterWizard
                             {
                                 // With no root prefix, the source root is derived again for each
                                 // file as the path up to the first backslash found from index 3
-                                // on, which skips the drive's own separator: "C:\Mail\Box\a.mbox"
+                                // on, which skips the drive's own separator: "C:\Mail\Box\a.pdf"
                                 // gives "C:\Mail". A path shorter than three characters throws
                                 // here, and the empty catch keeps the previous root.
-                                int nIndex = srcMboxFiles[i].ToString().IndexOf(Path.DirectorySeparatorChar, 3);
+                                int nIndex = srcPdfFiles[i].ToString().IndexOf(Path.DirectorySeparatorChar, 3);
                                 if (nIndex != -1)
                                 {
-                                    string strTempDest = srcMboxFiles[i].ToString().Substring(0, nIndex);
+                                    string strTempDest = srcPdfFiles[i].ToString().Substring(0, nIndex);
                                     strSourceDirectory = strTempDest;
                                     intLength = strSourceDirectory.Length;
                                 }
                                 else
                                 {
-                                    strSourceDirectory = srcMboxFiles[i].ToString().Substring(0, 3);
+                                    strSourceDirectory = srcPdfFiles[i].ToString().Substring(0, 3);
                                     intLength = strSourceDirectory.Length;
                                 }
                             }
@@ -67,11 +67,11 @@ namespace EMLConverterWizard
                         }
 
                         string strLastFolder = String.Empty;
-                        int iIndex = srcMboxFiles[i].ToString().LastIndexOf(Path.DirectorySeparatorChar);
+                        int iIndex = srcPdfFiles[i].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (iIndex != -1)
                         {
-                            strLastFolder = srcMboxFiles[i].ToString().Substring(iIndex + 1);
-                            messagePrefix = srcMboxFiles[i].ToString().Substring(0, iIndex);
+                            strLastFolder = srcPdfFiles[i].ToString().Substring(iIndex + 1);
+                            messagePrefix = srcPdfFiles[i].ToString().Substring(0, iIndex);
                             string strTempLocation = messagePrefix;
                             if (strTempLocation.Length > 40)
                             {                               
@@ -113,13 +113,13 @@ namespace EMLConverterWizard
                         {
                             strDirSource = textBoxOutputFile.Text;
                         }
-                       if(strSourceDirectory!=srcMboxFiles[i].ToString())
+                       if(strSourceDirectory!=srcPdfFiles[i].ToString())
                         {
                             // The part after the root and its separator drives the folder copy.
-                            // With root "C:\Mail" (length 7), "C:\Mail\A\B\x.mbox" leaves
-                            // "A\B\x.mbox", so "A" and then "A\B" are created under the output
+                            // With root "C:\Mail" (length 7), "C:\Mail\A\B\x.pdf" leaves
+                            // "A\B\x.pdf", so "A" and then "A\B" are created under the output
                             // root.
-                            string strSubDirectories = srcMboxFiles[i].ToString().Substring(intLength + 1);
+                            string strSubDirectories = srcPdfFiles[i].ToString().Substring(intLength + 1);
                             iIndex = strSourceDirectory.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                             if (iIndex != -1)
                             {
@@ -146,22 +146,22 @@ namespace EMLConverterWizard
                         }
 
 
-						string strCompareMailBoxLocation = string.Empty;
-                        int nLastIndex = srcMboxFiles[i].ToString().LastIndexOf(Path.DirectorySeparatorChar);
+						string strCompareFileLocation = string.Empty;
+                        int nLastIndex = srcPdfFiles[i].ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (nLastIndex != -1)
                         {
-                            strCompareMailBoxLocation = srcMboxFiles[i].ToString().Substring(0, nLastIndex);
+                            strCompareFileLocation = srcPdfFiles[i].ToString().Substring(0, nLastIndex);
 
                             // intCount numbers files within a run of the same parent folder and
                             // restarts at 1 when the folder changes, so "C:\M\a", "C:\M\b",
                             // "C:\N\c" get 1, 2, 1. Files of one folder count on from each other
-                            // only while they sit next to each other in srcMboxFiles.
-                            if (strCompareMailBoxLocation == strTemp || strTemp.Length == 0)
+                            // only while they sit next to each other in srcPdfFiles.
+                            if (strCompareFileLocation == strTemp || strTemp.Length == 0)
                                 intCount++;
                             else
                                 intCount = 1;
 
-							strTemp = strCompareMailBoxLocation;
+							strTemp = strCompareFileLocation;
 
                         }
                         else
@@ -170,7 +170,7 @@ namespace EMLConverterWizard
                             intCount = i;
                         }
                         
-                        ReadFolderStructure(intCount, 6, strDirSource, srcMboxFiles[i].ToString(), string.Empty);                        
+                        ReadFolderStructure(intCount, 6, strDirSource, srcPdfFiles[i].ToString(), string.Empty);                        
                        
                     }
                     catch (Exception)
@@ -213,7 +213,7 @@ namespace EMLConverterWizard
 		private string GetParentFolder(string strFilePath)
 		{
 			// Returns the text before the last backslash, or the whole path if there is none, so
-			// "C:\Mail\a.mbox" gives "C:\Mail".
+			// "C:\Mail\a.pdf" gives "C:\Mail".
 			int nIndex = strFilePath.LastIndexOf(Path.DirectorySeparatorChar);
 			if(nIndex != -1)
 				return strFilePath.Substring(0, nIndex);
@@ -367,7 +367,7 @@ namespace EMLConverterWizard
             try
             {
                 string strdir = string.Empty;
-                string[] strFiles = System.IO.Directory.GetFiles(StrDirectory, Strings.MboxExtPattern, System.IO.SearchOption.TopDirectoryOnly);
+                string[] strFiles = System.IO.Directory.GetFiles(StrDirectory, Strings.PdfExtPattern, System.IO.SearchOption.TopDirectoryOnly);
                 for (int i = 0; i < strFiles.Length; i++)
                 {
                     // loadCancelled is checked before each item, so a stop request ends the loops
@@ -378,17 +378,17 @@ namespace EMLConverterWizard
                     strdir = strFiles[i];
              
                     // Names returned for the pattern are checked again on their lowercased ending,
-                    // so only files ending with strMboxFileType get nodes.
-                    if (strdir.ToLower().EndsWith(Strings.strMboxFileType))
+                    // so only files ending with PdfFileType get nodes.
+                    if (strdir.ToLower().EndsWith(Strings.PdfFileType))
                     {
-                        string strMboxFileName = string.Empty;
+                        string strPdfFileName = string.Empty;
                         int nLastIndex = strdir.ToString().LastIndexOf(Path.DirectorySeparatorChar);
                         if (nLastIndex != -1)
                         {
-                            strMboxFileName = strdir.ToString().Substring(nLastIndex + 1);
+                            strPdfFileName = strdir.ToString().Substring(nLastIndex + 1);
                         }
                         
-                        string strFolder = strMboxFileName;                        
+                        string strFolder = strPdfFileName;                        
 						treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strFolder,23,23});
 						TreeNode oFileNode = temporaryTreeNode;
 						oFileNode.Tag = strdir;
@@ -414,9 +414,9 @@ namespace EMLConverterWizard
                     try
                     {
                         // A subfolder gets a node only if some file at any depth below it ends
-                        // with strMboxFileType. An error while listing it, such as a folder that
+                        // with PdfFileType. An error while listing it, such as a folder that
                         // cannot be read, skips just that subfolder.
-                        string[] strfiles = System.IO.Directory.GetFiles(strdir, Strings.MboxExtPattern, System.IO.SearchOption.AllDirectories);
+                        string[] strfiles = System.IO.Directory.GetFiles(strdir, Strings.PdfExtPattern, System.IO.SearchOption.AllDirectories);
                         if (strfiles.Length > 0)
                         {
                             bool bValue = false;
@@ -426,7 +426,7 @@ namespace EMLConverterWizard
                                     break;
 
                                 string strfile = strfiles[j];
-                                if (strfile.ToLower().EndsWith(Strings.strMboxFileType))
+                                if (strfile.ToLower().EndsWith(Strings.PdfFileType))
                                 {
                                     bValue = true;
                                     break;

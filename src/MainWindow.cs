@@ -585,9 +585,9 @@ namespace EMLConverterWizard
 
         #endregion
 
-        #region srcMboxFiles
+        #region srcPdfFiles
 
-        public System.Collections.ArrayList srcMboxFiles = new System.Collections.ArrayList();
+        public System.Collections.ArrayList srcPdfFiles = new System.Collections.ArrayList();
 
         #endregion
 
@@ -700,18 +700,18 @@ namespace EMLConverterWizard
 
         #endregion
 
-        #region BOokmarkOpenTrue
+        #region BookmarkOpenTrue
 
         /// <summary>
         /// PdfName values written as the open state of bookmarks.
         /// </summary>
-        PdfName BOokmarkOpenTrue = new PdfName("true");
+        PdfName BookmarkOpenTrue = new PdfName("true");
 
         #endregion
 
-        #region BOokmarkOpenFalse
+        #region BookmarkOpenFalse
 
-        PdfName BOokmarkOpenFalse = new PdfName("false");
+        PdfName BookmarkOpenFalse = new PdfName("false");
 
         #endregion
 
@@ -775,27 +775,27 @@ namespace EMLConverterWizard
 
         #endregion
 
-        #region _asciiParserSFsPathHolder
+        #region writtenPartFiles
 
-        List<string> _asciiParserSFsPathHolder = new List<string>();
-
-        #endregion
-
-        #region dictAttachmentParts
-
-        List<string> dictAttachmentParts = new List<string>();
+        List<string> writtenPartFiles = new List<string>();
 
         #endregion
 
-        #region dictMainIndexes_PartsData
+        #region attachmentParts
 
-        List<int> dictMainIndexes_PartsData = new List<int>();
+        List<string> attachmentParts = new List<string>();
 
         #endregion
 
-        #region objectNumbers
+        #region pagesInParts
 
-        List<int> objectNumbers = new List<int>();
+        List<int> pagesInParts = new List<int>();
+
+        #endregion
+
+        #region folderIds
+
+        List<int> folderIds = new List<int>();
 
         #endregion
 
@@ -805,9 +805,9 @@ namespace EMLConverterWizard
 
         #endregion
 
-        #region _collectionOrderName
+        #region collectionFoldersName
 
-        PdfName _collectionOrderName = new PdfName("Folders");
+        PdfName collectionFoldersName = new PdfName("Folders");
 
         #endregion
 
@@ -817,21 +817,21 @@ namespace EMLConverterWizard
 
         #endregion
 
-        #region BooMarkKeyTitle
+        #region BookmarkKeyTitle
 
-        const string BooMarkKeyTitle = "Title";
-
-        #endregion
-
-        #region BooMarkKeyKids
-
-        const string BooMarkKeyKids = "Kids";
+        const string BookmarkKeyTitle = "Title";
 
         #endregion
 
-        #region BooMarkKeyStartPage
+        #region BookmarkKeyKids
 
-        const string BooMarkKeyStartPage = "Page";
+        const string BookmarkKeyKids = "Kids";
+
+        #endregion
+
+        #region BookmarkKeyStartPage
+
+        const string BookmarkKeyStartPage = "Page";
 
         #endregion
 
@@ -1083,8 +1083,8 @@ namespace EMLConverterWizard
             }
             else if (CurrentTab + 1 == 4)
             {
-                // Entering step 4 snapshots the checked tree nodes into srcMboxFiles and
-                // ListSelectedPath. Processing later reads srcMboxFiles, so the snapshot must be
+                // Entering step 4 snapshots the checked tree nodes into srcPdfFiles and
+                // ListSelectedPath. Processing later reads srcPdfFiles, so the snapshot must be
                 // taken before the step changes.
                 List<string> paths = new List<string>();
                 try
@@ -1104,13 +1104,13 @@ namespace EMLConverterWizard
                 }
                 catch { }
                 // Cleared first, so pressing Next again does not add duplicate paths.
-                srcMboxFiles.Clear();
+                srcPdfFiles.Clear();
                 strSourceDirectory = textBoxInputFile.Text;
                 ListSelectedPath = paths;
 
                 for (int i = 0; i < paths.Count; i++)
                 {
-                    int val = srcMboxFiles.Add(paths[i].ToString());
+                    int val = srcPdfFiles.Add(paths[i].ToString());
                 }
             }
             else if (CurrentTab + 1 >= 5)
@@ -1136,9 +1136,9 @@ namespace EMLConverterWizard
 
                         // The progress bar maximum equals the number of selected files, so one
                         // step corresponds to one file.
-                        progressBarFiles.Maximum = srcMboxFiles.Count;
+                        progressBarFiles.Maximum = srcPdfFiles.Count;
 
-                        if (srcMboxFiles.Count == 0)
+                        if (srcPdfFiles.Count == 0)
                         {
                             string s = "Please select at least one document to proceed.";
                             MessageBoxButtons buttons = MessageBoxButtons.OK;

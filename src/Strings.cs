@@ -5,8 +5,8 @@ namespace EMLConverterWizard
     /// </summary>
     internal static class Strings
     {
-        public const string MboxExtPattern = "*.pdf";
-        public const string strMboxFileType = ".pdf";
+        public const string PdfExtPattern = "*.pdf";
+        public const string PdfFileType = ".pdf";
         public const string DirectoryPattern = "*";
         public const string DotMbox = ".mbox";
         public const string ExplorerExePath = "explorer.exe";

@@ -20,7 +20,7 @@ namespace EMLConverterWizard.Tests
                 wizard.Invoke("CreatePortfolioFolders", root, parent);
 
                 Assert.Equal(new[] { parent, Path.Combine(parent, "Ok") }, wizard.Field<List<string>>("folderPaths"));
-                Assert.Equal(new[] { 1, 3 }, wizard.Field<List<int>>("objectNumbers"));
+                Assert.Equal(new[] { 1, 3 }, wizard.Field<List<int>>("folderIds"));
                 Assert.False(Directory.Exists(Path.Combine(wizard.Dir, "Deep")));
             }
         }
@@ -45,7 +45,7 @@ namespace EMLConverterWizard.Tests
                 Assert.False((bool)wizard.Invoke("VerifyContinuousFilenumber", call));
                 Assert.Equal(-1, call[3]);
 
-                wizard.Field<List<int>>("dictMainIndexes_PartsData").Add(2);
+                wizard.Field<List<int>>("pagesInParts").Add(2);
                 call = new object[] { reader, "1", parts, -1 };
                 Assert.False((bool)wizard.Invoke("VerifyContinuousFilenumber", call));
                 Assert.Equal(-1, call[3]);

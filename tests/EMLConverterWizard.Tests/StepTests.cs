@@ -167,7 +167,7 @@ namespace EMLConverterWizard.Tests
                 Assert.DoesNotContain(Wizard.OpenForms(), f => f != wizard.Window);
                 wizard.Press("buttonNext");
                 Wizard.Wait(() => wizard.Step == "Results" ? "" : null);
-                Assert.Equal(new[] { a, b, c }, wizard.Field<System.Collections.ArrayList>("srcMboxFiles").Cast<string>());
+                Assert.Equal(new[] { a, b, c }, wizard.Field<System.Collections.ArrayList>("srcPdfFiles").Cast<string>());
             }
         }
 
