@@ -55,7 +55,7 @@ namespace EMLConverterWizard
         /// past the last page, it becomes the last page; start is not checked. Every exception is
         /// swallowed, so a failed copy can leave a partial file or none.
         /// </summary>
-        private void PDFCrop(iTextSharp.text.pdf.PdfReader reader, string finalFile, string file, int start, int end, string destFile)
+        private void PDFCrop(iTextSharp.text.pdf.PdfReader reader, string sourceFile, string file, int start, int end, string destFile)
         {
             try
             {
@@ -175,19 +175,19 @@ namespace EMLConverterWizard
         }
 
         /// <summary>
-        /// Walks the bookmark tree looking for bookmarks whose page equals pagesPerFilenamePrefix.
-        /// For each one it appends a line to destFilepath holding the quoted, comma-separated chain
+        /// Walks the bookmark tree looking for bookmarks whose page equals rowPage.
+        /// For each one it appends a line to csvFilePath holding the quoted, comma-separated chain
         /// of titles that leads to it. For example "Part 1","Scope",.
         /// </summary>
         private void PDFSplitWithBookmarksForAllLevels(iTextSharp.text.pdf.PdfReader reader,
-            string ofd,
-            IList<INullValueDictionary<String, Object>> b1,
-            string parentindex,
-            int absIndex, int pagesPerFilenamePrefix,
-            ref string bookmarkTitle,
-            string destFilepath,
-            ref bool isZip,
-            string zipPath
+            string sourceFile,
+            IList<INullValueDictionary<String, Object>> bookmarks,
+            string parentTitle,
+            int parentPage, int rowPage,
+            ref string csvRow,
+            string csvFilePath,
+            ref bool headingWritten,
+            string fileName
             )
         {
             try
@@ -195,14 +195,14 @@ namespace EMLConverterWizard
                 // Saved on entry so each sibling starts from the parent's chain. Without the reset
                 // at the start of the loop, titles of earlier siblings and their subtrees would
                 // pile up in the chain.
-                var bookmarkT = bookmarkTitle;
+                var parentRow = csvRow;
 
-                if (b1 != null)
+                if (bookmarks != null)
                 {
                     int p = 0;
-                    foreach (Dictionary<String, Object> bookmarks in b1)
+                    foreach (Dictionary<String, Object> bookmark in bookmarks)
                     {
-                        bookmarkTitle = bookmarkT;
+                        csvRow = parentRow;
 
                         if (userCanceled)
                         {
@@ -217,7 +217,7 @@ namespace EMLConverterWizard
                         var title = string.Empty;
                         int pageno = 0;
                         var isNoBookmark = false;
-                        foreach (var k in bookmarks.Keys)
+                        foreach (var k in bookmark.Keys)
                         {
                             if (userCanceled)
                             {
@@ -226,7 +226,7 @@ namespace EMLConverterWizard
 
                             if (k.Equals("Title"))
                             {
-                                title = System.Convert.ToString(bookmarks[k]);
+                                title = System.Convert.ToString(bookmark[k]);
                                 var currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
                                 var textInfo = currentCulture.TextInfo;
                                 // Titles are title-cased in the current thread culture, so the
@@ -237,13 +237,13 @@ namespace EMLConverterWizard
 
                             if (k.Equals("Kids"))
                             {
-                                kids = (IList<INullValueDictionary<String, Object>>)bookmarks[k];
+                                kids = (IList<INullValueDictionary<String, Object>>)bookmark[k];
 
                             }
 
                             if (k.Equals("Page"))
                             {
-                                var pgval = System.Convert.ToString(bookmarks[k]);
+                                var pgval = System.Convert.ToString(bookmark[k]);
                                 // A bookmark "Page" value starts with the page number followed by
                                 // the destination type, as in "5 XYZ 0 792 0". Only the first
                                 // token is used. A non-numeric token throws and ends the whole
@@ -256,16 +256,16 @@ namespace EMLConverterWizard
                             }
                         }
 
-                        if (pageno == pagesPerFilenamePrefix)
+                        if (pageno == rowPage)
                         {
                             // A match writes the chain including its own title. isNoBookmark stops
                             // the title from being added a second time below.
-                            bookmarkTitle = $"{bookmarkTitle}{quotes}{title}{quotes}{comma}";
-                            System.IO.File.AppendAllText(destFilepath, "\r\n");
-                            System.IO.File.AppendAllText(destFilepath, $"{bookmarkTitle}");
-                            // isZip is only ever set to true here and never reset, so it reports
+                            csvRow = $"{csvRow}{quotes}{title}{quotes}{comma}";
+                            System.IO.File.AppendAllText(csvFilePath, "\r\n");
+                            System.IO.File.AppendAllText(csvFilePath, $"{csvRow}");
+                            // headingWritten is only ever set to true here and never reset, so it reports
                             // whether any bookmark matched in the whole walk.
-                            isZip = true;
+                            headingWritten = true;
                             isNoBookmark = true;
                         }
 
@@ -273,33 +273,33 @@ namespace EMLConverterWizard
                         {
                             if (isNoBookmark == false)
                             {
-                                bookmarkTitle = $"{bookmarkTitle}{quotes}{title}{quotes}{comma}";
+                                csvRow = $"{csvRow}{quotes}{title}{quotes}{comma}";
                             }
 
                             // Children are visited only when the bookmark has a title. Untitled
                             // bookmarks and their subtrees are skipped.
-                            if (p + 1 >= b1.Count)
+                            if (p + 1 >= bookmarks.Count)
                                 PDFSplitWithBookmarksForAllLevels(reader,
-                                                 ofd,
+                                                 sourceFile,
                                                  kids,
                                                  title,
                                                  pageno,
-                                                 pagesPerFilenamePrefix,
-                                                 ref bookmarkTitle,
-                                                 destFilepath,
-                                                 ref isZip,
-                                                 zipPath
+                                                 rowPage,
+                                                 ref csvRow,
+                                                 csvFilePath,
+                                                 ref headingWritten,
+                                                 fileName
                                                  );
                             else PDFSplitWithBookmarksForAllLevels(reader,
-                                                 ofd,
+                                                 sourceFile,
                                                  kids,
                                                  title,
                                                  pageno,
-                                                 pagesPerFilenamePrefix,
-                                                 ref bookmarkTitle,
-                                                 destFilepath,
-                                                 ref isZip,
-                                                 zipPath
+                                                 rowPage,
+                                                 ref csvRow,
+                                                 csvFilePath,
+                                                 ref headingWritten,
+                                                 fileName
                                                  );
                         }
 
@@ -318,8 +318,8 @@ namespace EMLConverterWizard
         /// root\Intro_Scope_3.pdf.
         /// </summary>
         private void PDFSplitWithBookmarks(iTextSharp.text.pdf.PdfReader reader,
-            string ofd,
-            IList<INullValueDictionary<String, Object>> b1,
+            string sourceFile,
+            IList<INullValueDictionary<String, Object>> bookmarks,
             string title,
             int pageno,
             string destFolder,
@@ -399,7 +399,7 @@ namespace EMLConverterWizard
                     else
                     {
                         // Folder mode copies just the bookmark's own page.
-                        PDFCrop(reader, ofd, outFile, pageno, pageno, destFolder);
+                        PDFCrop(reader, sourceFile, outFile, pageno, pageno, destFolder);
                     }
                 }
 
@@ -422,7 +422,7 @@ namespace EMLConverterWizard
                     subFolder = destFolder + Path.DirectorySeparatorChar + folderName;
                 }
 
-                if (b1 != null)
+                if (bookmarks != null)
                 {
                     if (!chkExtractParts.Checked && !chkSplitPages.Checked)
                     {
@@ -435,7 +435,7 @@ namespace EMLConverterWizard
                     }
 
                     int p = 0;
-                    foreach (Dictionary<String, Object> bookmarks in b1)
+                    foreach (Dictionary<String, Object> bookmark in bookmarks)
                     {
                         if (userCanceled)
                         {
@@ -445,7 +445,7 @@ namespace EMLConverterWizard
                         IList<INullValueDictionary<String, Object>> kids = null;
                         var childTitle = string.Empty;
                         int childPage = 0;
-                        foreach (var k in bookmarks.Keys)
+                        foreach (var k in bookmark.Keys)
                         {
                             if (userCanceled)
                             {
@@ -454,7 +454,7 @@ namespace EMLConverterWizard
 
                             if (k.Equals("Title"))
                             {
-                                childTitle = System.Convert.ToString(bookmarks[k]);
+                                childTitle = System.Convert.ToString(bookmark[k]);
                                 var currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
                                 var textInfo = currentCulture.TextInfo;
                                 childTitle = textInfo.ToTitleCase(childTitle);
@@ -462,12 +462,12 @@ namespace EMLConverterWizard
 
                             if (k.Equals("Kids"))
                             {
-                                kids = (IList<INullValueDictionary<String, Object>>)bookmarks[k];
+                                kids = (IList<INullValueDictionary<String, Object>>)bookmark[k];
                             }
 
                             if (k.Equals("Page"))
                             {
-                                var pgval = System.Convert.ToString(bookmarks[k]);
+                                var pgval = System.Convert.ToString(bookmark[k]);
                                 var pg = pgval.Split(' ');
                                 if (pg != null)
                                 {
@@ -478,9 +478,9 @@ namespace EMLConverterWizard
 
                         if (string.IsNullOrEmpty(childTitle) == false)
                         {
-                            if (p + 1 >= b1.Count)
+                            if (p + 1 >= bookmarks.Count)
                                 PDFSplitWithBookmarks(reader,
-                                                 ofd,
+                                                 sourceFile,
                                                  kids,
                                                  childTitle,
                                                  childPage,
@@ -489,12 +489,12 @@ namespace EMLConverterWizard
                                                  pagesFolder,
                                                  rootFolder);
                             else PDFSplitWithBookmarks(reader,
-                                                 ofd,
+                                                 sourceFile,
                                                  kids,
                                                  childTitle,
                                                  childPage,
                                                  subFolder,
-                                                 b1[p + 1],
+                                                 bookmarks[p + 1],
                                                  pagesFolder,
                                                  rootFolder);
                         }
@@ -507,29 +507,29 @@ namespace EMLConverterWizard
         }
 
         /// <summary>
-        /// Finds the entries whose text after the last "_" equals tempDestFolder. lastFileIdx
+        /// Finds the entries whose text after the last "_" equals pageFileName. fileName
         /// receives the part of that entry after the last "\". If several entries match, the last
-        /// one wins. If none match, lastFileIdx is unchanged.
+        /// one wins. If none match, fileName is unchanged.
         /// </summary>
-        private void VerifyInIndexEntries(string tempDestFolder,
-            string[] fileEntriescl,
-            ref string lastFileIdx)
+        private void VerifyInIndexEntries(string pageFileName,
+            string[] fileEntries,
+            ref string fileName)
         {
-            for (int i = 0; i < fileEntriescl.Length; i++)
+            for (int i = 0; i < fileEntries.Length; i++)
             {
                 try
                 {
-                    string line = fileEntriescl[i];
+                    string line = fileEntries[i];
                     int idx = line.LastIndexOf('_');
                     if (idx != -1)
                     {
                         var lastComingEntry = line.Substring(idx + 1);
-                        if (tempDestFolder == lastComingEntry)
+                        if (pageFileName == lastComingEntry)
                         {
                             idx = line.LastIndexOf(Path.DirectorySeparatorChar);
                             if (idx != -1)
                             {
-                                lastFileIdx = fileEntriescl[i].Substring(idx + 1);
+                                fileName = fileEntries[i].Substring(idx + 1);
                             }
                         }
                     }
@@ -539,28 +539,28 @@ namespace EMLConverterWizard
         }
 
         /// <summary>
-        /// Starting from the page number in tempDestFolder (sp), it looks for an entry whose suffix
+        /// Starting from pageNumber (sp), it looks for an entry whose suffix
         /// after the last "_", without ".pdf", is sp+1. After a full pass with no match, it moves
-        /// sp on by one, stores it in startPage and scans again. It stops at the last page of the
+        /// sp on by one, stores it in lastPage and scans again. It stops at the last page of the
         /// document or when sp+1 is in the set. It returns true only when a match is found, sp+1 is
-        /// not in the set and startPage is not -1.
+        /// not in the set and lastPage is not -1.
         /// </summary>
         private bool VerifyContinuousFilenumber(
             iTextSharp.text.pdf.PdfReader reader,
-            string tempDestFolder,
-            string[] fileEntriescl,
-            ref int startPage)
+            string pageNumber,
+            string[] fileEntries,
+            ref int lastPage)
         {
-            bool isNumberedInOS = false;
+            bool nextPageFound = false;
 
             try
             {
                 // Convert.ToInt16 throws for values outside -32768..32767 or non-numeric text. The
                 // outer catch then returns false.
-                int sp = Convert.ToInt16(tempDestFolder);
+                int sp = Convert.ToInt16(pageNumber);
 
                 int f = 0;
-                for (; f < fileEntriescl.Length; f++)
+                for (; f < fileEntries.Length; f++)
                 {
                     try
                     {
@@ -571,7 +571,7 @@ namespace EMLConverterWizard
                             break;
                         }
                         
-                        var fentry = fileEntriescl[f];
+                        var fentry = fileEntries[f];
                         int idx = fentry.LastIndexOf('_');
                         if (idx != -1)
                         {
@@ -582,37 +582,37 @@ namespace EMLConverterWizard
                             short i2;
                             if (short.TryParse(f1, out i2) && i2 == sp+1)
                             {
-                                isNumberedInOS = true;
+                                nextPageFound = true;
                             }
                         }
                         
-                        if (isNumberedInOS)
+                        if (nextPageFound)
                         {
                             if (pagesInParts.Contains(sp + 1))
                             {
-                                isNumberedInOS = false;
+                                nextPageFound = false;
                             }
                             else
                             {
-                                if (startPage == -1)
+                                if (lastPage == -1)
                                 {
-                                    isNumberedInOS = false;
+                                    nextPageFound = false;
                                 }
                             }
                             
                             break;
                         }
 
-                        if (f == fileEntriescl.Length - 1)
+                        if (f == fileEntries.Length - 1)
                         {
                             if (pagesInParts.Contains(sp + 1))
                             {
-                                isNumberedInOS = false;
+                                nextPageFound = false;
                                 break;
                             }
                             
                             sp = sp + 1;
-                            startPage = sp;
+                            lastPage = sp;
                             // Set to -1 because the loop's f++ runs before the next test, so the
                             // rescan starts at entry 0.
                             f = -1;
@@ -624,7 +624,7 @@ namespace EMLConverterWizard
             }
             catch { }
 
-            if (isNumberedInOS)
+            if (nextPageFound)
                 return true;
             else
                 return false;

@@ -109,10 +109,10 @@ namespace EMLConverterWizard
                                         // ignored, and attachment extraction below still runs.
                                         try
                                         {
-                                            PdfDictionary collectCol = (PdfDictionary)dict.GetAsDict(PdfName.Collection);
-                                            if (collectCol != null)
+                                            PdfDictionary collectionDict = (PdfDictionary)dict.GetAsDict(PdfName.Collection);
+                                            if (collectionDict != null)
                                             {
-                                                collection = collectCol.GetAsDict(collectionFoldersName);
+                                                collection = collectionDict.GetAsDict(collectionFoldersName);
                                                 CreatePortfolioFolders(collection, strThisFolderPath);
                                             }
                                         }
@@ -123,18 +123,18 @@ namespace EMLConverterWizard
                                         // END : Part test
                                         //
 
-                                        PdfDictionary namesc = dict.GetAsDict(PdfName.Names);
+                                        PdfDictionary namesDict = dict.GetAsDict(PdfName.Names);
                                         // A file without a Names or EmbeddedFiles entry throws
                                         // here. The outer catch then leaves bFileProcessed false,
                                         // and the file is handled by the else branch as a plain
                                         // PDF.
-                                        PdfDictionary EmbeddedFilesc = namesc.GetAsDict(PdfName.Embeddedfiles);
+                                        PdfDictionary embeddedFiles = namesDict.GetAsDict(PdfName.Embeddedfiles);
 
                                         // The name tree array alternates a name string and its
                                         // file-spec dictionary, so each loop pass consumes two
                                         // entries: i2 and i2+1.
                                         PdfArray arr = new PdfArray();
-                                        AddNameTreeEntries(EmbeddedFilesc, arr);
+                                        AddNameTreeEntries(embeddedFiles, arr);
 
                                         int i2 = 0;
                                         // In trial mode, the check runs before each attachment, so
@@ -776,9 +776,9 @@ namespace EMLConverterWizard
                                             {
                                                 try
                                                 {
-                                                    string[] sparseFilesPaths = Directory.GetFiles(strAttachmentPartsPath);
+                                                    string[] partFilePaths = Directory.GetFiles(strAttachmentPartsPath);
 
-                                                    for (int i2 = 0; i2 < sparseFilesPaths.Length; i2++)
+                                                    for (int i2 = 0; i2 < partFilePaths.Length; i2++)
                                                     {
                                                         if (userCanceled) { break; }
                                                         // Trial mode regroups only the first five files in
@@ -790,7 +790,7 @@ namespace EMLConverterWizard
                                                             //
                                                             // NEW Filename Recovery Code - Start 
                                                             //
-                                                            string str = sparseFilesPaths[i2];
+                                                            string str = partFilePaths[i2];
                                                             // The start page is read from the text after the
                                                             // last underscore. For example, "Intro_3.pdf" gives
                                                             // "3". A file name without an underscore is left
@@ -801,21 +801,21 @@ namespace EMLConverterWizard
                                                                 string str_pageNum = str.Substring(nUnderscoreIndex + 1);
                                                                 str_pageNum = str_pageNum.Replace(".pdf", "");
 
-                                                                int nMaxPageCount = -1;
-                                                                // nMaxPageCount stays -1 unless a last page for this
+                                                                int nLastPage = -1;
+                                                                // nLastPage stays -1 unless a last page for this
                                                                 // start is found. The returned flag feeds the
                                                                 // single-page branch below.
-                                                                bool bFoundMoreThanOne = VerifyContinuousFilenumber(extractedFileReader, str_pageNum, sparseFilesPaths, ref nMaxPageCount);
+                                                                bool bFoundMoreThanOne = VerifyContinuousFilenumber(extractedFileReader, str_pageNum, partFilePaths, ref nLastPage);
 
                                                                 // A range was found, so pages start through
-                                                                // nMaxPageCount are written again from the source
+                                                                // nLastPage are written again from the source
                                                                 // PDF as one file. The file takes the name
                                                                 // VerifyInIndexEntries picks for that start page.
-                                                                if (nMaxPageCount != -1) // if more than one page
+                                                                if (nLastPage != -1) // if more than one page
                                                                 {
                                                                     string strSourceFile = string.Empty;
 
-                                                                    VerifyInIndexEntries(str_pageNum + ".pdf", sparseFilesPaths, ref strSourceFile);
+                                                                    VerifyInIndexEntries(str_pageNum + ".pdf", partFilePaths, ref strSourceFile);
 
                                                                     string strNewLocation = folderPath + Path.DirectorySeparatorChar + folderName;
                                                                     if (!Directory.Exists(strNewLocation))
@@ -828,7 +828,7 @@ namespace EMLConverterWizard
                                                                     // Convert.ToInt16 limits page numbers to 32767. A
                                                                     // non-numeric suffix throws, and the catch skips
                                                                     // just this file.
-                                                                    PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), nMaxPageCount, strNewLocation);
+                                                                    PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), nLastPage, strNewLocation);
 
                                                                     // Paths written here are remembered so that the
                                                                     // single-page branch does not write over a file
@@ -840,7 +840,7 @@ namespace EMLConverterWizard
 
                                                                     // Each page taken into a range is recorded once in
                                                                     // pagesInParts.
-                                                                    for (int i3 = Convert.ToInt16(str_pageNum); i3 <= nMaxPageCount; i3++)
+                                                                    for (int i3 = Convert.ToInt16(str_pageNum); i3 <= nLastPage; i3++)
                                                                     {
                                                                         if (!pagesInParts.Contains(i3))
                                                                         {
@@ -860,7 +860,7 @@ namespace EMLConverterWizard
                                                                     int nPageIndex = str.LastIndexOf(Path.DirectorySeparatorChar);
                                                                     if (nPageIndex != -1)
                                                                     {
-                                                                        strSourceFile = sparseFilesPaths[i2].Substring(nPageIndex + 1);
+                                                                        strSourceFile = partFilePaths[i2].Substring(nPageIndex + 1);
                                                                     }
 
                                                                     string strNewFilePath = strNewLocation + Path.DirectorySeparatorChar + strSourceFile;
