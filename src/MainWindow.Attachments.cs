@@ -44,7 +44,7 @@ namespace EMLConverterWizard
                 //If dir not updated, use PDF FILE location
                 if (dir.Length > 0) dir += Path.DirectorySeparatorChar;
                 else dir = pdfDirectory + Path.DirectorySeparatorChar;
-                string baseDir = Path.GetFullPath(@"" + dir);
+                string baseDir = Path.GetFullPath(dir);
 
 				foreach (PdfName key in efDict.Keys)
 				{
@@ -52,7 +52,7 @@ namespace EMLConverterWizard
 					PrStream stream = (PrStream)PdfReader.GetPdfObject(streamObject);
 					// Both paths are resolved with GetFullPath, so names that resolve outside the
 					// folder are skipped.
-					string target = Path.GetFullPath(@"" + dir + fileSpec.GetAsString(key).ToString());
+					string target = Path.GetFullPath(dir + fileSpec.GetAsString(key).ToString());
 					if (!target.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
 						continue;
 					FileStream fos = new FileStream(target, FileMode.Create);

@@ -26,7 +26,7 @@ namespace EMLConverterWizard
             try
             {
 
-                if (FileName.ToString().Length > 0)
+                if (FileName.Length > 0)
                 {
                     FileName = FileName.Trim();
 
@@ -262,7 +262,7 @@ namespace EMLConverterWizard
                             // the title from being added a second time below.
                             csvRow = $"{csvRow}{quotes}{title}{quotes}{comma}";
                             System.IO.File.AppendAllText(csvFilePath, "\r\n");
-                            System.IO.File.AppendAllText(csvFilePath, $"{csvRow}");
+                            System.IO.File.AppendAllText(csvFilePath, csvRow);
                             // headingWritten is only ever set to true here and never reset, so it reports
                             // whether any bookmark matched in the whole walk.
                             headingWritten = true;
@@ -564,9 +564,7 @@ namespace EMLConverterWizard
                 {
                     try
                     {
-                        var x = sp + 1 <= reader.NumberOfPages;
-                        
-                        if (x==false)
+                        if (sp + 1 > reader.NumberOfPages)
                         {
                             break;
                         }
@@ -624,10 +622,7 @@ namespace EMLConverterWizard
             }
             catch { }
 
-            if (nextPageFound)
-                return true;
-            else
-                return false;
+            return nextPageFound;
         }
         #endregion " Private Methods "
     }

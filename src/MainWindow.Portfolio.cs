@@ -29,7 +29,7 @@ namespace EMLConverterWizard
             {
                 try
                 {
-                    string path = strTreePath.ToString();
+                    string path = strTreePath;
 
                     FileAttributes attr = File.GetAttributes(path);
                     // The attribute flags are tested through their text form, so any flag set that
@@ -109,7 +109,7 @@ namespace EMLConverterWizard
                                         // ignored, and attachment extraction below still runs.
                                         try
                                         {
-                                            PdfDictionary collectionDict = (PdfDictionary)dict.GetAsDict(PdfName.Collection);
+                                            PdfDictionary collectionDict = dict.GetAsDict(PdfName.Collection);
                                             if (collectionDict != null)
                                             {
                                                 collection = collectionDict.GetAsDict(collectionFoldersName);

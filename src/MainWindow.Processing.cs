@@ -282,7 +282,7 @@ namespace EMLConverterWizard
                     System.Diagnostics.Process oprocess = System.Diagnostics.Process.Start(Strings.ConversionResultTextFile, strCommandLineParams);
                     oprocess.WaitForExit();
                     ReloadSourceTree();
-                    bool bResult = SetDefaultOutputFolder();
+                    SetDefaultOutputFolder();
                 }
             }
             catch

@@ -1054,7 +1054,7 @@ namespace EMLConverterWizard
                             panelResults.Visible = true;
                             treeViewBookmarks.Visible = false;
                             // Step 4 also runs SetDefaultOutputFolder each time it is shown.
-                            bool resultBool = SetDefaultOutputFolder();
+                            SetDefaultOutputFolder();
                             break;
                         default:
                             break;
@@ -1078,7 +1078,7 @@ namespace EMLConverterWizard
                 tabControlWizard.SelectedTab.Text = "Step 2 of 4: Output Settings";
                 String s = "Please select destination file.";
                 MessageBoxButtons buttons = MessageBoxButtons.OK;
-                DialogResult result = MessageBox.Show(s, strMessageCaption, buttons, MessageBoxIcon.Warning);
+                MessageBox.Show(s, strMessageCaption, buttons, MessageBoxIcon.Warning);
                 return;
             }
             else if (CurrentTab + 1 == 4)
@@ -1097,7 +1097,7 @@ namespace EMLConverterWizard
                     {
                         string message = "Please select at least one file to proceed.";
                         MessageBoxButtons buttonss = MessageBoxButtons.OK;
-                        DialogResult confirmationResult = MessageBox.Show(message, strMessageCaption, buttonss, MessageBoxIcon.Warning);
+                        MessageBox.Show(message, strMessageCaption, buttonss, MessageBoxIcon.Warning);
                         return;
                     }
 
@@ -1110,7 +1110,7 @@ namespace EMLConverterWizard
 
                 for (int i = 0; i < paths.Count; i++)
                 {
-                    int val = srcPdfFiles.Add(paths[i].ToString());
+                    srcPdfFiles.Add(paths[i]);
                 }
             }
             else if (CurrentTab + 1 >= 5)
@@ -1162,7 +1162,7 @@ namespace EMLConverterWizard
                         {
                             string s = "Please specify an HTML file to be appended.";
                             MessageBoxButtons buttons = MessageBoxButtons.OK;
-                            DialogResult confirmationResult = MessageBox.Show(s, strMessageCaption, buttons, MessageBoxIcon.Warning);
+                            MessageBox.Show(s, strMessageCaption, buttons, MessageBoxIcon.Warning);
                             return;
                         }
 
@@ -1172,7 +1172,7 @@ namespace EMLConverterWizard
                 {
                     // Any failure while starting is shown to the user in full, and the step stays
                     // at 4.
-                    DialogResult err = MessageBox.Show(ex.ToString());
+                    MessageBox.Show(ex.ToString());
                 }
                 return;
             }
