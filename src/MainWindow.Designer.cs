@@ -22,7 +22,7 @@ namespace EMLConverterWizard
             this.chkSplitPages = new System.Windows.Forms.CheckBox();
             this.chkExtractParts = new System.Windows.Forms.CheckBox();
             this.buttonRefresh = new System.Windows.Forms.Button();
-            this.treeViewBookmarks = new System.Windows.Forms.TreeView();
+            this.treeViewFiles = new System.Windows.Forms.TreeView();
             this.groupBoxLoading = new System.Windows.Forms.GroupBox();
             this.labelLoading = new System.Windows.Forms.Label();
             this.buttonCancelLoading = new System.Windows.Forms.Button();
@@ -71,7 +71,7 @@ namespace EMLConverterWizard
             // tabPageSteps
             //
             this.tabPageSteps.Controls.Add(this.groupBoxLoading);
-            this.tabPageSteps.Controls.Add(this.treeViewBookmarks);
+            this.tabPageSteps.Controls.Add(this.treeViewFiles);
             this.tabPageSteps.Controls.Add(this.panelResults);
             this.tabPageSteps.Controls.Add(this.richTextBoxIntro);
             this.tabPageSteps.Controls.Add(this.panelInput);
@@ -166,17 +166,17 @@ namespace EMLConverterWizard
             this.buttonRefresh.Size = new System.Drawing.Size(70, 24);
             this.buttonRefresh.Text = "&Refresh";
             this.buttonRefresh.Click += new System.EventHandler(this.RunConverterAndRefresh);
-            this.treeViewBookmarks.VisibleChanged += delegate { this.buttonRefresh.Visible = this.treeViewBookmarks.Visible; };
+            this.treeViewFiles.VisibleChanged += delegate { this.buttonRefresh.Visible = this.treeViewFiles.Visible; };
             //
-            // treeViewBookmarks
+            // treeViewFiles
             //
-            this.treeViewBookmarks.CheckBoxes = true;
-            this.treeViewBookmarks.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.treeViewBookmarks.DrawMode = System.Windows.Forms.TreeViewDrawMode.OwnerDrawText;
-            this.treeViewBookmarks.Name = "treeViewBookmarks";
-            this.treeViewBookmarks.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.OnTreeNodeAfterCheck);
-            this.treeViewBookmarks.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.OnTreeNodeBeforeExpand);
-            this.treeViewBookmarks.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.OnTreeDrawNode);
+            this.treeViewFiles.CheckBoxes = true;
+            this.treeViewFiles.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.treeViewFiles.DrawMode = System.Windows.Forms.TreeViewDrawMode.OwnerDrawText;
+            this.treeViewFiles.Name = "treeViewFiles";
+            this.treeViewFiles.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.OnTreeNodeAfterCheck);
+            this.treeViewFiles.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.OnTreeNodeBeforeExpand);
+            this.treeViewFiles.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.OnTreeDrawNode);
             //
             // groupBoxLoading
             //

@@ -144,7 +144,7 @@ namespace EMLConverterWizard
             {
                 // The client width only grows, never shrinks, so the widest visible child fits and
                 // can be reached by horizontal scrolling.
-                int intWidth = treeViewBookmarks.ClientSize.Width;
+                int intWidth = treeViewFiles.ClientSize.Width;
 
                 if (e.Node.Nodes != null)
                 {
@@ -152,7 +152,7 @@ namespace EMLConverterWizard
                         intWidth = Math.Max(intWidth, node.Bounds.Right);
                 }
 
-                treeViewBookmarks.ClientSize = new Size(intWidth, treeViewBookmarks.ClientSize.Height);
+                treeViewFiles.ClientSize = new Size(intWidth, treeViewFiles.ClientSize.Height);
             }
             catch
             {

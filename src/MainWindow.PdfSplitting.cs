@@ -55,7 +55,7 @@ namespace EMLConverterWizard
         /// past the last page, it becomes the last page; start is not checked. Every exception is
         /// swallowed, so a failed copy can leave a partial file or none.
         /// </summary>
-        private void PDFCrop(iTextSharp.text.pdf.PdfReader reader, string sourceFile, string file, int start, int end, string destFile)
+        private void PDFCopyPages(iTextSharp.text.pdf.PdfReader reader, string sourceFile, string file, int start, int end, string destFile)
         {
             try
             {
@@ -179,7 +179,7 @@ namespace EMLConverterWizard
         /// For each one it appends a line to csvFilePath holding the quoted, comma-separated chain
         /// of titles that leads to it. For example "Part 1","Scope",.
         /// </summary>
-        private void PDFSplitWithBookmarksForAllLevels(iTextSharp.text.pdf.PdfReader reader,
+        private void WriteBookmarkRowsForAllLevels(iTextSharp.text.pdf.PdfReader reader,
             string sourceFile,
             IList<INullValueDictionary<String, Object>> bookmarks,
             string parentTitle,
@@ -279,7 +279,7 @@ namespace EMLConverterWizard
                             // Children are visited only when the bookmark has a title. Untitled
                             // bookmarks and their subtrees are skipped.
                             if (p + 1 >= bookmarks.Count)
-                                PDFSplitWithBookmarksForAllLevels(reader,
+                                WriteBookmarkRowsForAllLevels(reader,
                                                  sourceFile,
                                                  kids,
                                                  title,
@@ -290,7 +290,7 @@ namespace EMLConverterWizard
                                                  ref headingWritten,
                                                  fileName
                                                  );
-                            else PDFSplitWithBookmarksForAllLevels(reader,
+                            else WriteBookmarkRowsForAllLevels(reader,
                                                  sourceFile,
                                                  kids,
                                                  title,
@@ -399,7 +399,7 @@ namespace EMLConverterWizard
                     else
                     {
                         // Folder mode copies just the bookmark's own page.
-                        PDFCrop(reader, sourceFile, outFile, pageno, pageno, destFolder);
+                        PDFCopyPages(reader, sourceFile, outFile, pageno, pageno, destFolder);
                     }
                 }
 

@@ -247,7 +247,7 @@ namespace EMLConverterWizard
                                                                 {
                                                                    
                                                                     string strCurrPDFFilePath = folderPath + Path.DirectorySeparatorChar + strCurrFolderName + Path.DirectorySeparatorChar + nPage + ".pdf";
-                                                                    PDFCrop(extractedFileReader, strTreePath, strCurrPDFFilePath, nPage, nPage, strExportLocation);
+                                                                    PDFCopyPages(extractedFileReader, strTreePath, strCurrPDFFilePath, nPage, nPage, strExportLocation);
                                                                     processedFiles++;
                                                                     nPage++;
                                                                                                                                       
@@ -397,7 +397,7 @@ namespace EMLConverterWizard
                                                                                 // strCSVParseRow and bHeading are passed by ref, so
                                                                                 // changes made for child bookmarks are seen by the
                                                                                 // heading test below.
-                                                                                PDFSplitWithBookmarksForAllLevels(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, folderName);
+                                                                                WriteBookmarkRowsForAllLevels(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, folderName);
                                                                             }
                                                                         }
                                                                     }
@@ -533,7 +533,7 @@ namespace EMLConverterWizard
                                                         while (!(isUnregistered && processedFiles > 4) && nPage <= extractedFileReader.NumberOfPages)
                                                         {
                                                             string strCurrPDFFileName = folderPath + Path.DirectorySeparatorChar + folderName + Path.DirectorySeparatorChar + nPage + ".pdf";
-                                                            PDFCrop(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
+                                                            PDFCopyPages(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
                                                             processedFiles++;
                                                             nPage++;
 
@@ -647,7 +647,7 @@ namespace EMLConverterWizard
                                                                         // The last argument here is the input file name,
                                                                         // whereas the portfolio branch passes the
                                                                         // attachment's name.
-                                                                        PDFSplitWithBookmarksForAllLevels(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, currentFolderName);
+                                                                        WriteBookmarkRowsForAllLevels(extractedFileReader, strTreePath, kids, strBookMarkTitle, nPageTest, num_CSVParseRowNum, ref strCSVParseRow, strCSVFilePath, ref bHeading, currentFolderName);
 
                                                                     }
                                                                 }
@@ -695,7 +695,7 @@ namespace EMLConverterWizard
                                                             while (!userCanceled && nPage <= extractedFileReader.NumberOfPages)
                                                             {
                                                                 string strCurrPDFFileName = folderPath + Path.DirectorySeparatorChar + folderName + Path.DirectorySeparatorChar + "Attachment Parts" + Path.DirectorySeparatorChar + nPage + ".pdf";
-                                                                PDFCrop(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
+                                                                PDFCopyPages(extractedFileReader, strTreePath, strCurrPDFFileName, nPage, nPage, strExportLocation);
                                                                 nPage++;
 
                                                             }
@@ -828,7 +828,7 @@ namespace EMLConverterWizard
                                                                     // Convert.ToInt16 limits page numbers to 32767. A
                                                                     // non-numeric suffix throws, and the catch skips
                                                                     // just this file.
-                                                                    PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), nLastPage, strNewLocation);
+                                                                    PDFCopyPages(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), nLastPage, strNewLocation);
 
                                                                     // Paths written here are remembered so that the
                                                                     // single-page branch does not write over a file
@@ -869,7 +869,7 @@ namespace EMLConverterWizard
                                                                     // produced by a range above.
                                                                     if (!writtenPartFiles.Contains(strNewFilePath))
                                                                     {
-                                                                        PDFCrop(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), Convert.ToInt16(str_pageNum), strNewLocation);
+                                                                        PDFCopyPages(extractedFileReader, strTreePath, strNewFilePath, Convert.ToInt16(str_pageNum), Convert.ToInt16(str_pageNum), strNewLocation);
                                                                         for (int i3 = Convert.ToInt16(str_pageNum); i3 <= Convert.ToInt16(str_pageNum); i3++)
                                                                         {
                                                                             if (!pagesInParts.Contains(i3))

@@ -8,7 +8,7 @@ namespace EMLConverterWizard
 {
     public partial class MainWindow : System.Windows.Forms.Form
     {        
-		public delegate void AddTreeNodeCallback(TreeNode treeNodes, String strSource, int iImage, int yImage);
+		public delegate void AddTreeNodeCallback(TreeNode parentNode, String strSource, int iImage, int iSelectedImage);
 		public delegate void _FillTree();
         private delegate void ProgressCallback(int Total);        
         private delegate void ResetCallback();
@@ -344,22 +344,22 @@ namespace EMLConverterWizard
 		/// right after Invoke returns, and because Invoke waits for this method, that field holds
 		/// the node just added.
 		/// </summary>
-		public void AddTreeNode(TreeNode treeNodes, String strSource, int iImage, int yImage)
+		public void AddTreeNode(TreeNode parentNode, String strSource, int iImage, int iSelectedImage)
         {
-            labelLoading.Text = strSource + " " + Strings.Launched;
-            if (treeViewBookmarks.Nodes.Count == 0)
+            labelLoading.Text = strSource + " " + Strings.Added;
+            if (treeViewFiles.Nodes.Count == 0)
             {
-				// The first node ever added goes at the tree root and treeNodes is ignored. Every
-				// later node goes under treeNodes, which must then be non-null.
-				temporaryTreeNode = treeViewBookmarks.Nodes.Add(strSource, strSource, iImage, yImage);  
-                treeViewBookmarks.SelectedNode = treeViewBookmarks.Nodes[0];
-                treeViewBookmarks.Focus();
+				// The first node ever added goes at the tree root and parentNode is ignored. Every
+				// later node goes under parentNode, which must then be non-null.
+				temporaryTreeNode = treeViewFiles.Nodes.Add(strSource, strSource, iImage, iSelectedImage);  
+                treeViewFiles.SelectedNode = treeViewFiles.Nodes[0];
+                treeViewFiles.Focus();
             }            
             else
             {
-				temporaryTreeNode = treeNodes.Nodes.Add(strSource, strSource, iImage, yImage);  
+				temporaryTreeNode = parentNode.Nodes.Add(strSource, strSource, iImage, iSelectedImage);  
             }
-            treeViewBookmarks.ExpandAll();
+            treeViewFiles.ExpandAll();
         }
         
 		private void PopulateTreeFromFolder(string StrDirectory, TreeNode oParentNode)
@@ -389,7 +389,7 @@ namespace EMLConverterWizard
                         }
                         
                         string strFolder = strPdfFileName;                        
-						treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strFolder,23,23});
+						treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strFolder,23,23});
 						TreeNode oFileNode = temporaryTreeNode;
 						oFileNode.Tag = strdir;
                     }
@@ -435,7 +435,7 @@ namespace EMLConverterWizard
                             }
                             if (bValue == true)
                             {
-								treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strDirectory,2,2});
+								treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strDirectory,2,2});
 								TreeNode oFolderNode = temporaryTreeNode;
 								// The trailing backslash in the Tag marks a folder node; file
 								// nodes carry the bare file path.
@@ -471,11 +471,11 @@ namespace EMLConverterWizard
                 {
 					// AddTreeNode ignores the null parent only while the tree is empty, so the tree must
 					// have no nodes when FillTree starts.
-					treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
+					treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
 					oParentNode = temporaryTreeNode;
 					strDirectory = string.Empty;                    
                     strDirectory = strSourceDirectory;
-					treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strDirectory,2,2});
+					treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strDirectory,2,2});
 					oParentNode = temporaryTreeNode;
 					oParentNode.Tag = strSourceDirectory;
                     PopulateTreeFromFolder(textBoxInputFile.Text, oParentNode);
@@ -497,9 +497,9 @@ namespace EMLConverterWizard
                             // that node's Tag keeps no trailing backslash.
                             strSourceDirectory = arrFileNames[0].Substring(0, nIndex);
 
-							treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
+							treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode = null, System.Environment.MachineName,0,0});
 							oParentNode = temporaryTreeNode;
-							treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strSourceDirectory,2,2});
+							treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strSourceDirectory,2,2});
 							oParentNode = temporaryTreeNode;
 							oParentNode.Tag = strSourceDirectory;
 
@@ -524,7 +524,7 @@ namespace EMLConverterWizard
                                 }
 
 								string strNodeName = strFolder;
-								treeViewBookmarks.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strNodeName,23,23});
+								treeViewFiles.Invoke(new AddTreeNodeCallback(AddTreeNode),new object[]{oParentNode,strNodeName,23,23});
 								TreeNode oFileNode = temporaryTreeNode;
 								oFileNode.Tag = strDirectory;
 							}
@@ -549,7 +549,7 @@ namespace EMLConverterWizard
 		    try
             {
                 // When called from the worker, this method calls itself again on the UI thread.
-                if (treeViewBookmarks.InvokeRequired)
+                if (treeViewFiles.InvokeRequired)
                 {
                     TreeRefreshCallback treeRefresh = new TreeRefreshCallback(FinishTreeLoad);
                     this.Invoke(treeRefresh, new object[] { });
@@ -560,21 +560,21 @@ namespace EMLConverterWizard
 					// Clearing loadCancelled here lets the next scan start unstopped.
 					loadCancelled = false;
 					groupBoxLoading.Visible = false;
-					treeViewBookmarks.Sort();                    
-                    if (treeViewBookmarks.Nodes.Count > 0)
+					treeViewFiles.Sort();                    
+                    if (treeViewFiles.Nodes.Count > 0)
                     {
 						// After sorting, selectedPath becomes the first root node's FullPath. With
 						// an empty tree it falls back to strSourceDirectory.
-						selectedPath = treeViewBookmarks.Nodes[0].FullPath;
-                        treeViewBookmarks.ExpandAll();
-						treeViewBookmarks.SelectedNode = treeViewBookmarks.Nodes[0];
-                        treeViewBookmarks.Focus();
+						selectedPath = treeViewFiles.Nodes[0].FullPath;
+                        treeViewFiles.ExpandAll();
+						treeViewFiles.SelectedNode = treeViewFiles.Nodes[0];
+                        treeViewFiles.Focus();
                     }
                     else
                     {
 						selectedPath = strSourceDirectory;
-						treeViewBookmarks.ExpandAll();
-						treeViewBookmarks.Focus();
+						treeViewFiles.ExpandAll();
+						treeViewFiles.Focus();
                     }
                 }                 
             }
@@ -609,10 +609,10 @@ namespace EMLConverterWizard
 		/// </summary>
 		private void ExpandInitialNodes()
 		{			
-			treeViewBookmarks.Nodes.Add(rootNode);         
-			treeViewBookmarks.Nodes[0].Expand();
+			treeViewFiles.Nodes.Add(rootNode);         
+			treeViewFiles.Nodes[0].Expand();
 			// rootNode must already hold at least one child, or this index throws.
-			treeViewBookmarks.Nodes[0].Nodes[0].Expand();
+			treeViewFiles.Nodes[0].Nodes[0].Expand();
 		}
 
 		/// <summary>

@@ -435,9 +435,9 @@ namespace EMLConverterWizard
 
         #endregion
 
-        #region treeViewBookmarks
+        #region treeViewFiles
 
-        private System.Windows.Forms.TreeView treeViewBookmarks;
+        private System.Windows.Forms.TreeView treeViewFiles;
 
         #endregion
 
@@ -1013,7 +1013,7 @@ namespace EMLConverterWizard
                             buttonClearInput.Visible = false;
                             labelInputHint.Visible = false;
                             panelInput.Visible = false;
-                            treeViewBookmarks.Visible = false;
+                            treeViewFiles.Visible = false;
                             panelResults.Visible = false;
                             groupBoxLoading.Visible = false;
                             buttonCancelLoading.Visible = false;
@@ -1028,14 +1028,14 @@ namespace EMLConverterWizard
                             labelInputHint.Visible = true;
                             labelInputFile.Visible = true;
                             richTextBoxIntro.Visible = false;
-                            treeViewBookmarks.Visible = false;
+                            treeViewFiles.Visible = false;
                             panelResults.Visible = false;
                             groupBoxLoading.Visible = false;
                             buttonCancelLoading.Visible = false;
                             break;
                         case 3:
                             tabControlWizard.TabPages[0].Text = "Step 3 of 4: Edit Bookmarks";
-                            treeViewBookmarks.Visible = true;
+                            treeViewFiles.Visible = true;
                             buttonBack.Visible = true;
                             panelInput.Visible = true;
                             textBoxInputFile.Visible = false;
@@ -1052,7 +1052,7 @@ namespace EMLConverterWizard
                         case 4:
                             tabControlWizard.TabPages[0].Text = "Results";
                             panelResults.Visible = true;
-                            treeViewBookmarks.Visible = false;
+                            treeViewFiles.Visible = false;
                             // Step 4 also runs SetDefaultOutputFolder each time it is shown.
                             SetDefaultOutputFolder();
                             break;
@@ -1089,7 +1089,7 @@ namespace EMLConverterWizard
                 List<string> paths = new List<string>();
                 try
                 {
-                    paths = getAllCheckedNodes(treeViewBookmarks.Nodes);
+                    paths = getAllCheckedNodes(treeViewFiles.Nodes);
 
                     // An empty selection blocks the move to step 4. Exceptions while collecting
                     // are swallowed, and an empty list is then used.
@@ -1197,7 +1197,7 @@ namespace EMLConverterWizard
             loadCancelled = false;
 
             if (rootNode != null) rootNode.Nodes.Clear();
-            if (treeViewBookmarks != null) treeViewBookmarks.Nodes.Clear();
+            if (treeViewFiles != null) treeViewFiles.Nodes.Clear();
             groupBoxLoading.Visible = true;
             buttonCancelLoading.Visible = true;
             backgroundWorkerLoad.RunWorkerAsync();

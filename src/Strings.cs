@@ -14,7 +14,7 @@ namespace EMLConverterWizard
         public const string SoftwarePromotionsLink = "http://www.ixdeto.example/buy-pdf-mark-wizard";
         public const string ContactLink = "http://www.ixdeto.example/contact";
         public const string SupportLink = "http://www.ixdeto.example/support";
-        public const string Launched = "added";
+        public const string Added = "added";
         public const string SearchSubFolder = "Do you want to stop searching the folders?";
         public const string ResultsComplete = "The process is complete.";
         public const string ResultsNotComplete = "The process is not complete.";

@@ -109,7 +109,7 @@ namespace EMLConverterWizard.Tests
                     TreeNode folder = Node(Node(tree, Environment.MachineName).Nodes, input);
                     Assert.Equal(new[] { a, b }, folder.Nodes.Cast<TreeNode>().Select(n => n.Tag));
                 });
-                Assert.Equal("b.pdf " + Wizard.Strings("Launched"), wizard.Text("labelLoading"));
+                Assert.Equal("b.pdf " + Wizard.Strings("Added"), wizard.Text("labelLoading"));
             }
         }
 
@@ -163,7 +163,7 @@ namespace EMLConverterWizard.Tests
                 wizard.Call(() => sub.Checked = false);
                 Assert.False(wizard.Call(() => Node(Node(sub.Nodes, "deeper").Nodes, "c.pdf").Checked));
 
-                wizard.Call(() => { sub.Checked = true; Node(folder.Nodes, "a.pdf").Checked = true; wizard.Field<TreeView>("treeViewBookmarks").Refresh(); });
+                wizard.Call(() => { sub.Checked = true; Node(folder.Nodes, "a.pdf").Checked = true; wizard.Field<TreeView>("treeViewFiles").Refresh(); });
                 Assert.DoesNotContain(Wizard.OpenForms(), f => f != wizard.Window);
                 wizard.Press("buttonNext");
                 Wizard.Wait(() => wizard.Step == "Results" ? "" : null);

@@ -129,7 +129,7 @@ namespace EMLConverterWizard.Tests
         public TreeNodeCollection LoadedTree()
         {
             Wait(() => Call(() => Field<GroupBox>("groupBoxLoading").Visible) ? null : "done");
-            return Call(() => Field<TreeView>("treeViewBookmarks").Nodes);
+            return Call(() => Field<TreeView>("treeViewFiles").Nodes);
         }
 
         /// <summary>Leads the wizard from step 1 to step 2 and picks the input folder in the folder dialog.</summary>
@@ -150,7 +150,7 @@ namespace EMLConverterWizard.Tests
             ChooseFolder(input);
             Press("buttonNext");
             LoadedTree();
-            Call(() => Tick(Field<TreeView>("treeViewBookmarks").Nodes, tick));
+            Call(() => Tick(Field<TreeView>("treeViewFiles").Nodes, tick));
             Press("buttonNext");
             Wait(() => Step == "Results" ? "" : null);
         }
